@@ -1,0 +1,6 @@
+namespace Moose
+{
+    public class Class1
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Moose {
+    public enum EnumAlphaStripMode {
+        None = 0,
+        Artist = 1,
+        Album = 2
+    }
+}

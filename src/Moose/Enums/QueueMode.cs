@@ -1,0 +1,7 @@
+namespace Moose {
+    public enum QueueMode : byte {
+        Play = 0,
+        Add = 1,
+        Insert = 2
+    }
+}

@@ -1,0 +1,6 @@
+namespace Moose {
+    public enum Style {
+        XpStyle = 0,
+        Normal = 1
+    }
+}

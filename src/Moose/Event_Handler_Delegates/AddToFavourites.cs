@@ -1,0 +1,4 @@
+namespace Moose {
+    public delegate bool DelegateAddToFavourites(Library.BaseEntry entry);
+
+}

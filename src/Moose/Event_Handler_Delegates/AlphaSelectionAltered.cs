@@ -1,0 +1,4 @@
+namespace Moose
+{
+    public delegate void AlphaSelectionAlteredEventHandler(string sAlpha, EnumAlphaStripMode eMode);
+}

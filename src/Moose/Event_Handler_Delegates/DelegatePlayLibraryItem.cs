@@ -1,0 +1,4 @@
+namespace Moose {
+    public delegate bool DelegatePlayLibraryItem(Library.BaseEntry entry, QueueMode mode);
+
+}

@@ -1,0 +1,6 @@
+using System.Collections;
+
+namespace Moose {
+    public delegate bool DelegatePlayLibraryItems(ArrayList entries, QueueMode mode);
+
+}

@@ -1,0 +1,4 @@
+namespace Moose {
+    public delegate void DelegateSetStatusText(string sMessage, string sPane, bool bGlobalMessage);
+
+}

@@ -1,0 +1,5 @@
+using System.Windows.Forms;
+
+namespace Moose {
+    public delegate void LoadLibraryCompletedEventHandler();
+}

@@ -1,0 +1,4 @@
+namespace Moose {
+    public delegate void NowPlayingEventHandler(object sender, PlayerEventArgs fe);
+
+}

@@ -1,0 +1,4 @@
+namespace Moose {
+    public delegate void PlayerInfoChangedEventHandler(PlayerInfo pi, string sWhatChanged);
+
+}

@@ -1,0 +1,3 @@
+namespace Moose {
+    public delegate void PlayingModeChangedEventHandler(string sNewMode);
+}

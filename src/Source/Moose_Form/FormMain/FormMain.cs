@@ -1,0 +1,7 @@
+using System.Windows.Forms;
+using Library;
+
+namespace Moose
+{
+    public delegate bool DelegateAddToJukebox(BaseEntry entry);
+}
