@@ -43,12 +43,15 @@ namespace Moose
 			RightSlide = 4,
 			UpThenRight,
 			OnlyAsTooltip,
+			None = Inactive,
+			Off = Inactive,
 		}
 
 		public enum CoverMode
 		{
 			Normal,
 			Reflection,
+			None,
 		}
 
 		public enum EnterMode
@@ -56,7 +59,8 @@ namespace Moose
 			Inactive,
 			Play,
 			Add,
-			Insert
+			Insert,
+			Nothing = Inactive
 		}
 		public enum ColourSortMode
 		{
@@ -67,6 +71,7 @@ namespace Moose
 			Green,
 			Blue,
 			CombinedRGB,
+			Average,
 		}
 		
         public enum ScanMethod

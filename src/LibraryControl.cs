@@ -5,7 +5,7 @@ using TheBaseClassLibrary;
 
 namespace Moose
 {
-    public class LibraryControl : UserControl
+    public partial class LibraryControl : UserControl
     {
         #region Designer Fields
 

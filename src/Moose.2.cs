@@ -148,7 +148,7 @@ namespace Moose
             catch (System.Exception fexc)
             {
                 labelInfoFontName.Text = m_sFontInfo+" (issue with font)";
-                this.AddToLog("EXCEPTION: " + fexc.Message);
+                AddToLog("EXCEPTION: " + fexc.Message);
             }
             try
             {
@@ -158,7 +158,7 @@ namespace Moose
             catch (System.Exception fexc)
             {
                 labelLabelFontName.Text = m_sFontLabel + " (issue with font)";
-                this.AddToLog("EXCEPTION: " + fexc.Message);
+                AddToLog("EXCEPTION: " + fexc.Message);
             }
             try
             {
@@ -168,7 +168,7 @@ namespace Moose
             catch (System.Exception fexc)
             {
                 labelPlaylistFontName.Text = m_sFontPlaylist + " (issue with font)";
-                this.AddToLog("EXCEPTION: " + fexc.Message);
+                AddToLog("EXCEPTION: " + fexc.Message);
             }
 
             checkLogging.Checked = Log;
@@ -424,9 +424,9 @@ namespace Moose
                     pKey.SetValue("CoverDrawMode", (int)m_eCoverDrawMode);
                     pKey.SetValue("ColourSortMode", (int)m_eColourSortMode);
                     pKey.SetValue("EnterMode", (int)m_eEnterMode);
-					pKey.SetValue("DoubleClick", (int)m_eDoubleClickMode);
-                    pKey.SetValue("PartyPlay", (int)m_ePartyPlayMode);
-                    pKey.SetValue("PartyDrop", (int)m_ePartyDropMode);
+					pKey.SetValue("DoubleClickMode", (int)m_eDoubleClickMode);
+                    pKey.SetValue("PartyPlayMode", (int)m_ePartyPlayMode);
+                    pKey.SetValue("PartyDropMode", (int)m_ePartyDropMode);
                     pKey.SetValue("LibraryFocus", (int)m_eLibraryFocus);
                     pKey.SetValue("ScanMethod", (int)m_eScanMethod);
 					pKey.SetValue("ToastDisplayMethod", (int)m_eToastDisplay);
@@ -565,7 +565,7 @@ namespace Moose
                     else
                         pKey.SetValue("AutoSizePlaylist", "False");
 
-                    if (this.m_bCycleBackgroundColours )
+                    if (m_bCycleBackgroundColours )
                         pKey.SetValue("Cycle", "True");
                     else
                         pKey.SetValue("Cycle", "False");

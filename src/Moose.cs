@@ -260,8 +260,8 @@ namespace Moose
                 {
                     case (int)PlatformID.Unix:
                     case 128:
-                        string commandLine = string.Format("gnome-open {0} || open {0} || firefox {0} || mozilla-firefox {0} || konqueror {0}", address);
-                        Process r = Process.Start(commandLine);
+                        string commandLine = string.Format("gnome-open {0} || open {0} || firefox {0} || mozilla-firefox {0} || konqueror {0}", "\"$1\"");
+                        Process r = Process.Start("/bin/sh", "-c '" + commandLine + "' sh \"" + Regex.Replace(address, "[\\\\\"$`]", "\\$0") + "\"");
                         System.Threading.Thread.Sleep(250);
                         return !r.HasExited || r.ExitCode == 0;
                     default:
@@ -749,7 +749,6 @@ namespace Moose
                     try
                     {
                         PerformSubCommand(c);
-                        TelnetSend(m_sTelnetCommand + "\n");
                     }
                     catch (Exception e)
                     {

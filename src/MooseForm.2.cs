@@ -109,7 +109,7 @@ namespace Moose
 				String file = asm.CodeBase;
 				if (file.StartsWith(MooseForm.filePrefix))
 				{
-					file = file.Substring(MooseForm.filePrefix.Length);
+					file = new Uri(file).LocalPath;
 					DateTime time = File.GetLastWriteTime(file);
 					if (file.ToLower().LastIndexOf("moose.exe") > 0)
 					{
@@ -621,7 +621,7 @@ namespace Moose
 				&& !sThumbnailFolderRoot.EndsWith("/")
 				)
 			{
-				sThumbnailFolderRoot += "\\";
+				sThumbnailFolderRoot += Path.DirectorySeparatorChar;
 			}
 
 			DirectoryInfo di = new DirectoryInfo(sThumbnailFolderRoot);
@@ -733,13 +733,13 @@ namespace Moose
 												sPath += "\\";
 											}
 
-											sPath += sArtistEncoded;
+											sPath += artist.Name;
 											if (sPath.Length > 0 && !sPath.EndsWith("\\"))
 											{
 												sPath += "\\";
 											}
 
-											sPath += sAlbumEncoded;
+											sPath += album.Name;
 											if (sPath.Length > 0 && !sPath.EndsWith("\\"))
 											{
 												sPath += "\\";
@@ -1220,6 +1220,7 @@ namespace Moose
 				InitialiseTelnetQueue();
 
 				MooseOptions.AddToLog("CLI: (connect: " + sClientIP + ":" + nPort + ")");
+				m_bDoLogin = true;
 
 				if (m_frmOptions.m_bTelnet || m_clt != null)
 				{
@@ -1243,7 +1244,6 @@ namespace Moose
 				{
 					MooseOptions.AddToLog("TelnetConnect: m_bTelnet:" + m_frmOptions.m_bTelnet);
 				}
-				m_bDoLogin = true;
 			}
 		}
 		private bool TelnetConnected()

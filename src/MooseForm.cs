@@ -263,7 +263,7 @@ namespace Moose
             }
         }
 
-        public bool Do_LocalPlay(string sPlayer, string sSongPath, string sResolvedPath, int nSongID, int nAlbumID, int nArtistID, MooseForm.QueueMode mode )
+        public bool Do_LocalPlay(string sPlayer, string sSongPath, string sResolvedPath, int nSongID, int nAlbumID, int nArtistID, QueueMode mode )
         {
             if (string.IsNullOrEmpty(sResolvedPath))
                 return false;
@@ -289,7 +289,7 @@ namespace Moose
                 return false;
             }
 
-            sCmd = "\"" + sCmd + "\"";
+            sCmd = "\"" + sCmd.Replace('\\', System.IO.Path.DirectorySeparatorChar) + "\"";
             try
             {
                 if (sPlayer.Length > 0)
@@ -389,7 +389,7 @@ namespace Moose
                 m_timer3.Stop();
             }
 
-            if (m_sTelnetCommand == "login")
+            if (m_sTelnetCommand == "login" || m_sLastDequeuedCommand.StartsWith("login "))
             {
                 SetStatusText("Failed to login to server - password correct ?");
             }
@@ -866,9 +866,9 @@ namespace Moose
             {
                 try
                 {
-                    if (at != null)
+                    if (ResponseToMusicIP != null)
                     {
-                        at(ref sReply);
+                        ResponseToMusicIP(ref sReply);
                         this.Invoke(new System.Windows.Forms.MethodInvoker(OpenMusicIPDialog));
                     }
                     }

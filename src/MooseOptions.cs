@@ -186,7 +186,6 @@ namespace Moose
         #endregion
 
 
-        public delegate void OptionsChangedGUIEventHandler();
         public static event OptionsChangedGUIEventHandler OptionsChangedGUI;
 
         private void FireGUIChangedEvent()

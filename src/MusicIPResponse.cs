@@ -393,6 +393,7 @@ namespace Moose
             this.dataGridResults.AutoSizeColumnsMode = System.Windows.Forms.DataGridViewAutoSizeColumnsMode.Fill;
             this.dataGridResults.CellBorderStyle = System.Windows.Forms.DataGridViewCellBorderStyle.None;
             columnHeaderStyle.Alignment = System.Windows.Forms.DataGridViewContentAlignment.MiddleLeft;
+            columnHeaderStyle.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             columnHeaderStyle.BackColor = System.Drawing.SystemColors.Control;
             columnHeaderStyle.ForeColor = System.Drawing.SystemColors.WindowText;
             columnHeaderStyle.SelectionBackColor = System.Drawing.SystemColors.Highlight;
@@ -407,6 +408,7 @@ namespace Moose
             this.ColumnAlbum,
             this.ColumnID});
             defaultCellStyle.Alignment = System.Windows.Forms.DataGridViewContentAlignment.MiddleLeft;
+            defaultCellStyle.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             defaultCellStyle.BackColor = System.Drawing.SystemColors.Window;
             defaultCellStyle.ForeColor = System.Drawing.SystemColors.ControlText;
             defaultCellStyle.SelectionBackColor = System.Drawing.SystemColors.Highlight;

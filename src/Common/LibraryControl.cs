@@ -14,7 +14,7 @@ namespace Moose
             string sKey;
             try
             {
-                if (m_smArtistSortMode == MooseOptions.SORT_MODE.ARTIST)
+                if (m_smArtistSortMode == MooseOptions.SORT_MODE.NAME)
                     sKey = artist.Name.ToLower() + nCounter.ToString();
                 else if (m_smArtistSortMode == MooseOptions.SORT_MODE.DATE)
                     sKey = artist.DateLastWritten.ToString("s") + nCounter.ToString();
@@ -268,15 +268,15 @@ namespace Moose
                 }
             }
 
-            if (bh != null)
+            if (SetStatusText != null)
             {
-                bh(listBoxAlbums.Items.Count.ToString(), "albums", false);
+                SetStatusText(listBoxAlbums.Items.Count.ToString(), "albums", false);
             }
         }
 
         private void AddAlbumToSortedList(SortedList mySL, Library.Album album, int nCounter)
         {
-            if (this.m_smAlbumSortMode == MooseOptions.SORT_MODE.ALBUM)
+            if (this.m_smAlbumSortMode == MooseOptions.SORT_MODE.NAME)
             {
                 mySL.Add(album.Name.ToLower() + nCounter.ToString(),
                     album);
@@ -642,9 +642,9 @@ namespace Moose
                     }
                 }
 
-                if (bh != null)
+                if (SetStatusText != null)
                 {
-                    bh(m_lstSongs.Count.ToString(), "songs", false);
+                    SetStatusText(m_lstSongs.Count.ToString(), "songs", false);
                 }
 
 
@@ -951,7 +951,7 @@ namespace Moose
 
         private void DoPlay(QueueMode mode)
         {
-            if (be == null)
+            if (PlayLibraryItem == null)
                 return;
 
             if (Library == null)
@@ -995,9 +995,9 @@ namespace Moose
 
             if (lstPath.Count > 0 )
             {
-                if (bi != null)
+                if (PlayLibraryItems != null)
                 {
-                    bi(lstPath, mode);
+                    PlayLibraryItems(lstPath, mode);
                 }
             }
             else
@@ -1009,9 +1009,9 @@ namespace Moose
                 Library.BaseEntry entry = null;
                 GetSelectionPath(out sFileArtist, out sFileAlbum, out artIndex, out albIndex, out sgIndex, out entry);
 
-                if (entry != null && this.be != null)
+                if (entry != null && this.PlayLibraryItem != null)
                 {
-                    this.be(entry, mode);
+                    this.PlayLibraryItem(entry, mode);
                 }
             }         
         }

@@ -114,7 +114,7 @@ namespace Moose
             }
             foreach (FileInfo file in SourceFiles)
             {
-                bh("Copying '" + file.Name + "'", "", false);
+                SetStatusText("Copying '" + file.Name + "'", "", false);
                 file.CopyTo(DestinationDirectory.FullName + @"\" + file.Name, Overwrite);
                 // Need to sleep a little bit in case this is delayed and a copy of the file name
                 // variable is needed in the other thread....
@@ -290,7 +290,7 @@ namespace Moose
                 else
                 {
                     bool bDrawnImage = false;
-                    Image it = this.bg(album, false, false, false);
+                    Image it = this.GetAlbumImage(album, false, false, false);
                     if (m_smAlbumSortMode == MooseOptions.SORT_MODE.COLOUR && !album.AlbumArtworkColour.IsEmpty)
                     {
                         textBrush.Color = System.Drawing.Color.FromArgb(255, album.AlbumArtworkColour);

@@ -6,7 +6,7 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using System.Linq;
-using Library;
+using static Moose.Library;
 
 
 namespace Moose
@@ -59,6 +59,13 @@ namespace Moose
 
         //Declare an event for column changes
         public event DelegateColumnHeadersChanged ColumnHeadersChanged;
+
+        // lets derived grids send a command to the form
+        protected void FirePlayerEvent(string sCommand)
+        {
+            if (FireEvent != null)
+                FireEvent(this, new PlayerEventArgs(sCommand));
+        }
        
 
         private System.Drawing.Rectangle dragBoxFromMouseDown;

@@ -5,7 +5,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
-using Library;
+using static Moose.Library;
 using RibbonStyle;
 namespace Moose
 {
@@ -39,7 +39,7 @@ namespace Moose
                 Library.Album album = (Library.Album)item;
                 // Album
                 int iAlbumImageSize = 0;
-                Image image = bg(album, false, false, false);
+                Image image = GetAlbumImage(album, false, false, false);
                 if (image != null)
                 {
                     int iImageHeight = constructImage.Height;
@@ -489,22 +489,22 @@ namespace Moose
 
         private void contextAddToFavourites_Click(object sender, EventArgs e)
         {
-            DoContextMenuAddToSomething(AddToType.Favourites);
+            DoContextMenuAddToSomething(LibraryTreeControl.AddToType.Favourites);
         }
 
-        private void AddToSomething(AddToType type, Library.BaseEntry entry)
+        private void AddToSomething(LibraryTreeControl.AddToType type, Library.BaseEntry entry)
         {
             if (entry == null) return;
             switch (type)
             {
-                case AddToType.Favourites:
-                    bj(entry);
+                case LibraryTreeControl.AddToType.Favourites:
+                    AddToFavourites(entry);
                     break;
             }
 
         }
 
-        private void DoContextMenuAddToSomething(AddToType type)
+        private void DoContextMenuAddToSomething(LibraryTreeControl.AddToType type)
         {
             if (Library == null) return;
             string artistName, albumName;
@@ -517,7 +517,7 @@ namespace Moose
 
             if (li != null)
             {
-                if (be != null)
+                if (PlayLibraryItem != null)
                 {
                     AddToSomething(type, li);
                 }

@@ -58,6 +58,7 @@ namespace Moose
         private bool m_bFormDrag;
         private MooseBaseForm.SizingDirection m_SizingDirection;
         public Point m_SizeOffset;
+        private Point m_DragStart;
 		public Moose.FormState m_formState;
 		
 		private FormWindowState m_winState;
@@ -772,7 +773,10 @@ namespace Moose
 
                 if (this.WindowState == FormWindowState.Normal)
                 {
-					
+					if (MooseForm.Mono) {
+						m_DragStart = e.Location; // no caption drag under Mono: MouseMove moves the form
+						return;
+					}
                     // Can't call Move while Maximized...
                     Capture = false;
                     Message msg =
@@ -922,6 +926,10 @@ namespace Moose
                 }
                 this.SetBounds(left, top, width, height);
                 this.Refresh();
+            }
+            else if (m_bFormDrag && MooseForm.Mono)
+            {
+                this.Location = new Point(this.Location.X + e.X - m_DragStart.X, this.Location.Y + e.Y - m_DragStart.Y);
             }
             else
             {

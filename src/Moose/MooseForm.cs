@@ -135,9 +135,9 @@ namespace Moose
             {
                 try
                 {
-                    if (au != null)
+                    if (LoadLibraryCompleted != null)
                     {
-                        au();
+                        LoadLibraryCompleted();
                     }
                 }
                 catch ( Exception ex)
@@ -476,7 +476,7 @@ namespace Moose
 
         public void ReadLibrarySQLiteWithLocking( string sPath)
         {
-            if (!NowPlaying.ServerInfo.VersionSevenPointSixPointOneOrGreater())
+            if (m_frmPlaying != null && m_frmPlaying.ServerInfo != null && !NowPlaying.ServerInfo.VersionSevenPointSixPointOneOrGreater())
             {
                 // hack to force the SQLite db to unsync its contents from disk with its cache.
                 TelnetSend("pragma locking_mode = NORMAL\n");
@@ -978,6 +978,11 @@ namespace Moose
 
                 SaveLibrary(m_Library, m_frmOptions.m_sLibraryCachePath);
 
+                if (LoadLibraryCompleted != null)
+                {
+                    LoadLibraryCompleted();
+                }
+
                 if (bAffectUI)
                 {
                     this.Invoke(new MethodInvoker(PostRescan));
@@ -1015,9 +1020,9 @@ namespace Moose
 
             SaveLibrary(m_Library, m_frmOptions.m_sLibraryCachePath);
 
-            if(au!=null)
+            if(LoadLibraryCompleted!=null)
             {
-                au();
+                LoadLibraryCompleted();
             }
 
             m_threadRescan = null;

@@ -29,7 +29,7 @@ namespace Moose
 
         private void NowPlayingForm_MouseUp(System.Object sender, System.Windows.Forms.MouseEventArgs e)
         {
-            if (Sizing != WindowsSizeMode.NotSizing)
+            if (Sizing != SizingDirection.None)
             {
                 return;
             }
@@ -953,6 +953,7 @@ namespace Moose
 			{
 				bool bChanged = m_bEmbedLibrary != value;
 				m_bEmbedLibrary = value;
+                if (m_frmLib == null || (m_bEmbedLibrary && m_frmLib.Owner == this)) return; // nothing to dock, or docked already
                 m_frmLib.Visible = false;
 				if (m_frmLib != null && m_bEmbedLibrary && m_frmLib.Owner != this)
 				{

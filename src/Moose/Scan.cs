@@ -141,6 +141,9 @@ namespace Moose
                     }
                     subProgStart += progPer;
                     m_frmProgress.SetProgressTotalValue(subProgStart);
+
+                    if (m_frmProgress.Visible != true)
+                        return library;
                 }
 
                 bool bMusicFile = false;

@@ -7,7 +7,6 @@ using System.Drawing.Printing;
 using System.Timers;
 using System.Windows.Forms;
 
-using org.herbal3d.transnoia;
 
 namespace Moose
 {
@@ -31,16 +30,17 @@ namespace Moose
 			menuStrip.Bounds = new System.Drawing.Rectangle(m_nSizingMarginX, m_nTitleBarHeight+1, this.ClientRectangle.Width, APPCOMMAND_BASS_BOOST);
 
 			// Hook gvPlaylist's drop events
-			if (DelegatePlayDroppedItemExecute != null)
-				gvPlaylist.PlayDroppedItem += new DelegatePlayDroppedItem(DelegatePlayDroppedItemExecute);
-			if (DelegateAddDroppedItemExecute != null)
-				gvPlaylist.AddDroppedItem += new DelegateAddDroppedItem(DelegateAddDroppedItemExecute);
-			if (DelegateFireEventExecute != null)
-				gvPlaylist.FireEvent += new NowPlayingEventHandler(DelegateFireEventExecute);
+			if (PlayDroppedItem != null)
+				gvPlaylist.PlayDroppedItem += new DelegatePlayDroppedItem(PlayDroppedItem);
+			if (AddDroppedItem != null)
+				gvPlaylist.AddDroppedItem += new DelegateAddDroppedItem(AddDroppedItem);
+			if (FireEvent != null)
+				gvPlaylist.FireEvent += new NowPlayingEventHandler(FireEvent);
 
 			m_DelegateOpenFile = new DelegateOpenFile(OpenFile);
 			gvPlaylist.DoOpenFile = new DelegateOpenFile(OpenFile);
 			gvPlaylist.InitialiseEventHandlers();
+			gvPlaylist.ContextMenuStrip = contextPlaylist;
 
 			Application.EnableVisualStyles();  // enables XP visual styles for menus
 
@@ -230,7 +230,7 @@ namespace Moose
 		{
 			m_timer.Stop();
 
-			if (Sizing == MooseOptions.SizingStyle.Advanced)
+			if (Sizing != SizingDirection.None)
 			{
 				this.Invalidate();
 			}

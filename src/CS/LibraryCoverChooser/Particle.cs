@@ -520,7 +520,7 @@ namespace Moose
 
                     SolidBrush brush = new SolidBrush(Color.FromArgb(alpha, m_Colour));
 
-                    if ((DisplayMode == EnumCoverDisplayMode.Images) && (m_image != null))
+                    if ((DisplayMode == EnumCoverDisplayMode.Artwork) && (m_image != null))
                     {
                         bool bGrey = false;
 
@@ -738,7 +738,7 @@ namespace Moose
             // Want to get the cover art now!
             if ((m_image == null) && (m_threadCachingCover == null) && (m_album != null) && (m_Parent != null) && (m_Parent.CanGetAlbumImage()) && (MooseForm.Library != null))
             {
-                if ((bLayoutMode == true || DisplayMode == EnumCoverDisplayMode.Images))
+                if ((bLayoutMode == true || DisplayMode == EnumCoverDisplayMode.Artwork))
                 {
                     if ((m_album.HasArtwork || MooseForm.Library.ScanningMethod == Library.ScanMethod.Folders || !m_album.AlbumArtworkColour.IsEmpty))
                     {

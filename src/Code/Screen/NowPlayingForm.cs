@@ -19,7 +19,7 @@ namespace Moose
         {
             string sArtist = "";
             string sAlbum = "";
-            getLookupDetails(out sArtist, out sAlbum);
+            getLookupDetails(out sAlbum, out sArtist);
 
             sArtist = sArtist.Replace(' ', '_');
             sAlbum = sAlbum.Replace(' ', '_');
@@ -40,7 +40,7 @@ namespace Moose
         {
             string sArtist = "";
             string sAlbum = "";
-            getLookupDetails(out sArtist, out sAlbum);
+            getLookupDetails(out sAlbum, out sArtist);
 
             sAlbum = MooseForm.ClientEncode(sAlbum);
             sArtist = MooseForm.ClientEncode(sArtist);
@@ -55,7 +55,7 @@ namespace Moose
         {
             string sArtist = "";
             string sAlbum = "";
-            getLookupDetails(out sArtist, out sAlbum);
+            getLookupDetails(out sAlbum, out sArtist);
 
             sAlbum = MooseForm.ClientEncode(sAlbum);
             sArtist = MooseForm.ClientEncode(sArtist);
@@ -70,7 +70,7 @@ namespace Moose
         {
             string sArtist = "";
             string sAlbum = "";
-            getLookupDetails(out sArtist, out sAlbum);
+            getLookupDetails(out sAlbum, out sArtist);
 
             sAlbum = MooseForm.ClientEncode(sAlbum);
             sArtist = MooseForm.ClientEncode(sArtist);
@@ -883,9 +883,9 @@ namespace Moose
                     this.BeginInvoke(m_DelegateOpenFile, new object[] { s });
                     this.Activate();
                 }
-                else if (cz != null)
+                else if (PlayDroppedItem != null)
                 {
-                    cz(e, QueueMode.Play);
+                    PlayDroppedItem(e, QueueMode.Play);
                 }
             }
             catch (Exception exc)

@@ -213,7 +213,6 @@ namespace Moose
 		public string m_sImageSource = "";
 		private int m_nLastKnownVolume = 50;
         private StringFormat m_lvPlaylistStringFormat;
-		public delegate void DelegateOpenFile(string sPath, int nPos, int nLength);
 		public DelegateOpenFile m_DelegateOpenFile;
         private System.Windows.Forms.MenuStrip menuStrip;
         private ToolStripMenuItem fileToolStripMenuItem;

@@ -6,7 +6,7 @@ using System.Data;
 using System.Drawing;
 using System.Resources;
 using System.Windows.Forms;
-using Library;
+using static Moose.Library;
 using System.Text;
 using System.Collections;
 using System.Windows;
@@ -24,7 +24,7 @@ namespace Moose
         // Delegates
         //
         public event DelegateLoadLibrary LoadLibrary;
-        public Library.Library Library
+        public Library Library
         {
             get
             {

@@ -2506,7 +2506,7 @@ namespace Moose
                 
                 string sConnectionString = connBuilder.ConnectionString;
 
-                if (MooseForm.NowPlaying.ServerInfo.VersionSevenPointSixPointOneOrGreater())
+                if (MooseForm.NowPlaying != null && MooseForm.NowPlaying.ServerInfo != null && MooseForm.NowPlaying.ServerInfo.VersionSevenPointSixPointOneOrGreater())
                     sConnectionString += ";Journal Mode=WAL;";
             
             return (sConnectionString);

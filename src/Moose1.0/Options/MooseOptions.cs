@@ -16,7 +16,6 @@ namespace Moose
         #endregion // Events
 
         #region Properties
-        public System.Drawing.Color ColourTitleBarActive { get; set; }
 
         #endregion // Properties
 
@@ -356,20 +355,15 @@ namespace Moose
         #region Local Variables
 
         // Variables
-        public enum SORT_MODE { ARTIST, ALBUM, TITLE, GENRE, YEAR, TRACK, RATING, ADDED, ADDED_DESC, RANDOM, PLAYCOUNT, FILENAME };
         public SORT_MODE m_eCoversSortMode = SORT_MODE.ARTIST;
         public bool m_bCoversSortModeReverse = false;
         public SORT_MODE m_eLibraryArtistSortMode = SORT_MODE.ARTIST;
         public bool m_bLibraryArtistSortModeReverse = false;
         public SORT_MODE m_eLibraryAlbumSortMode = SORT_MODE.ARTIST;
         public bool m_bLibraryAlbumSortModeReverse = false;
-        public enum ColourSortMode { MODE_A, MODE_B, MODE_C, MODE_D };
-        public ColourSortMode m_eColourSortMode = ColourSortMode.MODE_A;
-        public enum BackgroundMode { white, advanced, custom };
-        public BackgroundMode m_eBackgroundMode = BackgroundMode.white;
-        public enum CoverMode { SMARTPANNING, THUMBNAILS };
-        public CoverMode m_eCoverDrawMode = CoverMode.SMARTPANNING;
-        public enum EnterMode { ENTER_CLEAR_PLAY, ENTER_PLAY, ENTER_PLAY_REPEAT, ENTER_ADD_END, ENTER_ADD_SEQ, ENTER_ADD_RANDOM };
+        public ColourSortMode m_eColourSortMode = ColourSortMode.Hue;
+        public BackgroundMode m_eBackgroundMode = BackgroundMode.Flat;
+        public CoverMode m_eCoverDrawMode = CoverMode.Normal;
         public EnterMode m_eEnterMode;
         public EnterMode m_eDoubleClickMode;
         public EnterMode m_ePartyPlayMode;
@@ -380,12 +374,9 @@ namespace Moose
         private bool m_bPartyShowOptions;
         private bool m_bPartyReorderPlaylist;
         private bool m_bPartySeeking;
-        public enum ScanMethod { SQLITE, MYSQL, FOLDERS };
-        public ScanMethod m_eScanMethod = ScanMethod.SQLITE;
-        public enum ToastDisplay { DESKTOP, MOOSE };
-        public ToastDisplay m_eToastDisplay = ToastDisplay.DESKTOP;
-        public enum AmazonRegion { AMAZON_US, AMAZON_UK, AMAZON_DE, AMAZON_JP, AMAZON_FR };
-        public AmazonRegion m_eAmazonRegion = AmazonRegion.AMAZON_US;
+        public ScanMethod m_eScanMethod = ScanMethod.SQLite;
+        public ToastDisplay m_eToastDisplay = ToastDisplay.TrayPopup;
+        public AmazonRegion m_eAmazonRegion = AmazonRegion.US;
         public string m_sLibraryPath;
         public string m_sDBPath;
         private string m_sServerPort;

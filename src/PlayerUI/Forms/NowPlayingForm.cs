@@ -698,10 +698,10 @@ namespace Moose
 
 		public void SendMooseCommand(string sCommand)
 		{
-			if (db != null)
+			if (FireEvent != null)
 			{
 				PlayerEventArgs e = new PlayerEventArgs(sCommand);
-				db(this, e);
+				FireEvent(this, e);
 			}
 		}
 
@@ -1024,9 +1024,9 @@ namespace Moose
 
 		private void NowPlayingForm_MouseMove(object sender, MouseEventArgs e)
 		{
-			if (Sizing != MoveMode.None)
+			if (Sizing != SizingDirection.None)
 				return;
-			if (CursorInEdgeSizingArea(e.Location) == MoveMode.None) // (Not on the edge - dragging)
+			if (CursorInEdgeSizingArea(e.Location) == SizingDirection.None) // (Not on the edge - dragging)
 			{
 				int buttonSize = APPCOMMAND_MEDIA_PREVIOUSTRACK;
 				RectangleF resizeButtonRect = new RectangleF(ClientRectangle.Width - buttonSize, (ClientRectangle.Height - buttonSize) , buttonSize, buttonSize);

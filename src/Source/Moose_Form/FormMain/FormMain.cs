@@ -1,5 +1,5 @@
 using System.Windows.Forms;
-using Library;
+using static Moose.Library;
 
 namespace Moose
 {
