@@ -19,7 +19,6 @@ namespace Moose
         public event NowPlayingEventHandler FireEvent;
 
         private Control m_ctrlShown = null;
-        private Thread m_threadLoadLibrary = null;
         private bool m_bPartyMode = false;
         private bool m_bTouchScreenMode = false;
 
@@ -147,15 +146,10 @@ namespace Moose
         #region Wiring
 
         // The controls ask for the library and then wait for MooseForm.LoadLibraryCompleted,
-        // so it is loaded in the background
+        // so it is loaded once they have returned
         private Library LoadLibrary(ProgressChangedEventHandler callback)
         {
-            if (m_threadLoadLibrary == null || !m_threadLoadLibrary.IsAlive)
-            {
-                m_threadLoadLibrary = new Thread(delegate() { m_mainForm.EnsureLibraryLoaded(callback); });
-                m_threadLoadLibrary.IsBackground = true;
-                m_threadLoadLibrary.Start();
-            }
+            m_mainForm.BeginInvoke(new MethodInvoker(delegate() { m_mainForm.EnsureLibraryLoaded(callback); }));
             return MooseForm.Library;
         }
 

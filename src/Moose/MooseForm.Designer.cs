@@ -89,6 +89,7 @@ namespace Moose
         private bool m_bConnectedToServer = false;
         private bool m_bDoLogin = false;
         private bool m_bDontTryLoadingLibraryAgain = false;
+        private bool m_bLoadingLibrary = false;
         private bool m_bInTimer2 = false;
         private bool m_bClosedOnStartup = false;
         private bool m_bToastCooking = false;
@@ -141,9 +142,18 @@ namespace Moose
 
         public Library EnsureLibraryLoaded(ProgressChangedEventHandler callback)
         {
-            if (m_Library == null)
+            // not again while its prompt is open
+            if (m_Library == null && !m_bLoadingLibrary)
             {
-                LoadLibraryFromFile(callback);
+                m_bLoadingLibrary = true;
+                try
+                {
+                    LoadLibraryFromFile(callback);
+                }
+                finally
+                {
+                    m_bLoadingLibrary = false;
+                }
             }
 
             return m_Library;
