@@ -258,6 +258,10 @@ namespace Moose
         public void RemoveWindowFurniture(bool bRemove)
         {
             m_bRemovedWindowFurniture = bRemove;
+            // Mono keeps the window of a form that changes between child and top-level where it was (under its hidden
+            // foster parent, or at the old size): a new window follows the change
+            if (MooseForm.Mono && IsHandleCreated)
+                RecreateHandle();
             FormBorderStyle = bRemove ? FormBorderStyle.None : FormBorderStyle.FixedSingle;
 
             buttonNewClose.Visible = !bRemove;
