@@ -223,7 +223,7 @@ namespace Moose.Tests
                 Assert.True(WaitFor(() => cli.Count("login u wrong") == 1, 15));
 
                 Assert.True(WaitFor(() => (string)typeof(MooseForm).GetField("m_sTextForStatusBar", Any).GetValue(run.Form)
-                    == "Failed to login to server - password correct ?", 3));
+                    == "Failed to login to server - password correct ?", 12));   // the 1 s poll may overwrite it until the 5 s retry
                 Assert.DoesNotContain("player count ?", cli.Commands);
             }
             finally

@@ -482,6 +482,28 @@ namespace Moose.Tests
         }
 
         [Fact]
+        public void Toast_ShowsWhenTheServerReportsANewTrack()
+        {
+            typeof(MooseForm).GetField("m_frmPlaying", Any).SetValue(null, m_form);
+            IntPtr hMain = s_main.Handle;     // the main form's window, which the reply handling invokes on
+            MooseForm.Options.m_sPlayer1 = "00:04:20:12:34:56";
+            MooseForm.Options.m_nPlayer = 1;
+            s_main.socket_data_arrival("00%3A04%3A20%3A12%3A34%3A56 status - 1 tags%3Aal player_connected%3A1 power%3A1 mode%3Aplay " +
+                "playlist_cur_index%3A0 playlist_tracks%3A1 playlist%20index%3A0 id%3A42 title%3ATwo artist%3AAmber%20Lane album%3ANorthern%20Lights\n");
+            ToastForm toast = (ToastForm)typeof(MooseForm).GetField("m_frmToast", Any).GetValue(s_main);
+            try
+            {
+                Assert.NotNull(toast);
+                Assert.True(toast.Visible);
+            }
+            finally
+            {
+                if (toast != null)
+                    toast.Close();
+            }
+        }
+
+        [Fact]
         public void TrayIcon_ShowsAndItsMenuControlsThePlayer()
         {
             m_form.ShowTrayIcon();
