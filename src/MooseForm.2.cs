@@ -325,7 +325,10 @@ namespace Moose
 					}
 					else if (e.Command == "open playlistload")
 					{
-						OpenLibraryForm("tree");
+						if (MooseForm.Mono)
+							DoPlaylistLoad();
+						else
+							OpenLibraryForm("tree");
 						return;
 					}
 					else if (e.Command == "open playlistsave")

@@ -1410,7 +1410,8 @@ namespace Moose
       try
       {
         toolStripStatusLabel1.LinkVisited = true;
-        Process.Start("http://www.maker.example/author");
+        if (!MooseForm.OpenLink("http://www.maker.example/author"))
+          MessageBox.Show("Unable to open link that was clicked.");
       }
       catch
       {

@@ -346,8 +346,9 @@ namespace Moose.Tests
             LibraryCoverChooser cc = NewCoverChooser();
             Assert.Equal(5, cc.VisibleParticleCount());
 
-            cc.SearchMode = LibraryCoverChooser.EnumCoverSearchMode.Text;
-            cc.SearchText = "amber";
+            // Return in the Search box applies it (Mono gives the box no LostFocus when its drop-down closes)
+            Field<ToolStripTextBox>(cc, "menuToolSearchEdit2").Text = "amber";
+            Call(cc, "menuToolSearchEdit2_KeyPress", null, new KeyPressEventArgs('\r'));
             Assert.Equal(new[] { "Harbour Songs", "Northern Lights" }, CoverAlbums(cc));
             cc.SearchMode = LibraryCoverChooser.EnumCoverSearchMode.All;
 
@@ -378,8 +379,10 @@ namespace Moose.Tests
         public void CoverChooserPagesThroughTheAlbums()
         {
             LibraryCoverChooser cc = NewCoverChooser();
-            cc.MinLayoutCovers = 2;
-            Call(cc, "DoLayout");
+            // Max covers 2, then Return: over the box, Mono's drop-down clicks it
+            ToolStripTextBox max = Field<ToolStripTextBox>(cc, "menuToolMaxCovers1");
+            max.Text = "2";
+            max.PerformClick();
             int nPage = Field<int>(cc, "m_nAlbumsThatWecouldDisplay");
             Assert.InRange(nPage, 2, 4);
             Assert.Equal(nPage, cc.VisibleParticleCount());

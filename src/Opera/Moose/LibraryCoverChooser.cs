@@ -337,6 +337,8 @@ namespace Moose
             {
                 m_nMaxCovers = value;
                 trackBar1.Maximum = m_nMaxCovers;
+                if (trackBar1.Value > m_nMaxCovers)     // Mono's TrackBar keeps a Value above its new Maximum
+                    trackBar1.Value = m_nMaxCovers;
                 
                 SaveSettings();
             }
@@ -652,6 +654,12 @@ namespace Moose
                 toolStrip1.Renderer            = new AlphaStripRenderer();
                 contextMenu.Renderer           = new AlphaStripRenderer();
             }
+            else
+            {
+                // Mono: Return over a box clicks it and closes its drop-down, with no KeyPress or LostFocus
+                menuToolSearchEdit2.Click     += new EventHandler(menuToolSearchEdit2_LostFocus);
+                menuToolMaxCovers1.Click      += new EventHandler(menuToolMaxCovers1_LostFocus);
+            }
             
             LoadSettings();
 
@@ -699,6 +707,7 @@ namespace Moose
             {
                 e.Handled = true;
                 buttonSearch.HideDropDown();
+                menuToolSearchEdit2_LostFocus(sender, e);
             }
         }
 
@@ -712,6 +721,7 @@ namespace Moose
             {
                 e.Handled = true;
                 buttonMaxCovers.HideDropDown();
+                menuToolMaxCovers1_LostFocus(sender, e);
             }
         }
 
