@@ -141,7 +141,7 @@ namespace Moose
 					UriBuilder uri = new UriBuilder(m_sPlayingPath);
 					string sPlayingTrackPath = uri.Path;
 
-					sPlayingTrackPath = sPlayingTrackPath.Replace("%20", " ");
+					sPlayingTrackPath = Uri.UnescapeDataString(sPlayingTrackPath);
 					sPlayingTrackPath = sPlayingTrackPath.Replace("/", "\\");
 
 					sPlayingTrackPath = this.ResolveShortcuts(sPlayingTrackPath);

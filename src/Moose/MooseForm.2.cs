@@ -1221,7 +1221,7 @@ namespace Moose
                         }
                         if (bNewSystem)
                         {
-                            sCommand += stringEncode("title:" + EncodeAsUtf8String(sTitle));
+                            sCommand += stringEncode("title:" + sTitle);
                         }
                         else
                         {

@@ -85,6 +85,7 @@ namespace Moose
 								if(m_sPower == "0")
 								{
 									m_bBuildingPlaylist = false;
+									m_nPlaylistBuildingPass = 0;
 									if(m_frmPlaying.PlayerInfo.PlayerPlaylist != null && m_frmPlaying.PlayerInfo.PlayerPlaylist.Items != null)
 									{
 										m_frmPlaying.PlayerInfo.PlayerPlaylist.Items.Clear();
@@ -97,6 +98,8 @@ namespace Moose
 										m_nPlayingTotal = -1;
 									}
 								}
+								else if(m_frmPlaying.PlayerInfo.PlayerPlaylist == null)
+									bPlaylistRefreshNeeded = true;
 							} break;
 							case "mode":
 							{

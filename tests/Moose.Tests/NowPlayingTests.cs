@@ -504,6 +504,26 @@ namespace Moose.Tests
         }
 
         [Fact]
+        public void PowerOffAndOn_ClearsTheListThenPollsAndRebuildsIt()
+        {
+            typeof(MooseForm).GetField("m_frmPlaying", Any).SetValue(null, m_form);
+            IntPtr hMain = s_main.Handle;
+            MooseForm.Options.m_sPlayer1 = "00:04:20:12:34:56";
+            MooseForm.Options.m_nPlayer = 1;
+            FieldInfo pass = typeof(MooseForm).GetField("m_nPlaylistBuildingPass", Any);
+            Action<string, string> status = (sRange, sPower) => s_main.socket_data_arrival("00%3A04%3A20%3A12%3A34%3A56 status " + sRange +
+                " tags%3Aal player_connected%3A1 power%3A" + sPower + " mode%3Astop playlist_cur_index%3A0 playlist_tracks%3A5\n");
+            ShowPlaylist(MakePlaylist(Five), 0);
+
+            status("- 1", "0");         // powered off: the list is cleared, and the reply starts a rebuild
+            Assert.Null(m_form.PlayerInfo.PlayerPlaylist);
+            status("0 50", "0");        // the rebuild's reply, still off: the build stops, so the status poll goes on
+            Assert.Equal(0, pass.GetValue(s_main));
+            status("- 1", "1");         // powered on: the list is built again
+            Assert.NotEqual(0, pass.GetValue(s_main));
+        }
+
+        [Fact]
         public void TrayIcon_ShowsAndItsMenuControlsThePlayer()
         {
             m_form.ShowTrayIcon();
