@@ -450,6 +450,9 @@ namespace Moose
             listBoxAlbums.EndUpdate();
             listBoxArtists.EndUpdate();
             gvSongs.Rows.Clear();
+            m_bArtistsListAll = false;
+            m_bAlbumsListAll = false;
+            m_bSongsListAll = false;
         }
 
         #region Event handlers
