@@ -517,7 +517,7 @@ namespace Moose
 						return;
 					}
 
-					else if (e.Command.StartsWith("refresh"))
+					else if (e.Command.StartsWith("refresh") || e.Command == "updateplaylistviews")
 					{
 						if (e.Command.StartsWith("refresh nowplaying"))
 						{

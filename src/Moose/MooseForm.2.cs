@@ -635,7 +635,7 @@ namespace Moose
             string sCommand = GetPlayCommand(mode);
 
             // Playlist loading uses "load" instead of "play"
-            if (mode == QueueMode.Insert)
+            if (sCommand == "play")
             {
                 sCommand = "load";
             }
@@ -653,7 +653,7 @@ namespace Moose
             string sCommand = GetPlayCommand(mode);
 
             // Playlist loading uses "load" instead of "play"
-            if (mode == QueueMode.Insert)
+            if (sCommand == "play")
             {
                 sCommand = "load";
             }
@@ -713,7 +713,7 @@ namespace Moose
             string sCommand = GetPlayCommand(mode);
 
             // Playlist loading uses "load" instead of "play"
-            if (mode == QueueMode.Insert)
+            if (sCommand == "play")
             {
                 sCommand = "load";
             }
@@ -1161,7 +1161,7 @@ namespace Moose
                         string sTitleSearch = EncodeAsUtf8String(album.Name.ToUpper());
                         string url = "db:album.titlesearch=" + EncodeAsUtf8String(sTitleSearch);
                         string title = EncodeAsUtf8String(sTitle);
-                        TelnetSend("favorites add url:" + url + " title:" + title);
+                        TelnetSend("favorites add url:" + url + " title:" + title + "\n");
                         return true;
                     }
                     else
@@ -1240,7 +1240,7 @@ namespace Moose
                         string sArtistSearch = EncodeAsUtf8String(artist.Name.ToUpper());
                         string url = "db:contributor.namesearch=" + EncodeAsUtf8String(sArtistSearch);
                         string title = EncodeAsUtf8String(artist.Name);
-                        TelnetSend("favorites add url:" + url + " title:" + title);
+                        TelnetSend("favorites add url:" + url + " title:" + title + "\n");
                         return true;
                     }
                     else
