@@ -31,17 +31,17 @@ namespace Moose
 
             // remove the trailing "\" (if any)
             String sNewSourcePath = sSourcePath;
-            if (sSourcePath[sSourcePath.Length-1] == '\\')
+            if (!string.IsNullOrEmpty(sSourcePath) && sSourcePath[sSourcePath.Length-1] == '\\')
                 sNewSourcePath = sSourcePath.Substring(0, sSourcePath.Length-1);
 
             String sNewRootPath = sRootPath;
-            if (sRootPath[sRootPath.Length-1] == '\\')
+            if (!string.IsNullOrEmpty(sRootPath) && sRootPath[sRootPath.Length-1] == '\\')
                 sNewRootPath = sRootPath.Substring(0, sRootPath.Length-1);
 
             m_frmProgress.SetProgressTotalValue(0);
 
             m_sAudioRoot = sSourcePath;
-            if (m_sAudioRoot[m_sAudioRoot.Length - 1] != '\\')
+            if (!string.IsNullOrEmpty(m_sAudioRoot) && m_sAudioRoot[m_sAudioRoot.Length - 1] != '\\')
                 m_sAudioRoot += "\\";
 
             return DoScan(library, sNewSourcePath, sNewRootPath, 0, 0, 1);
@@ -60,7 +60,7 @@ namespace Moose
             if (sExtension==".jpg")
                 return false;
 
-            return (System.Text.RegularExpressions.Regex.IsMatch (sExtension, "mp3|flac|flc|mp2|ogg|mp4|m4a|m4b|mov|ape|shn|wav|wave|wma|mp+|mpc|mus|aif|aiff", System.Text.RegularExpressions.RegexOptions.IgnoreCase));
+            return (System.Text.RegularExpressions.Regex.IsMatch (sExtension, "^\\.(mp3|flac|flc|mp2|ogg|mp4|m4a|m4b|mov|ape|shn|wav|wave|wma|mp+|mp\\+|mpc|mus|aif|aiff)$", System.Text.RegularExpressions.RegexOptions.IgnoreCase));
         }
 
         public Library DoScan(Library library, String sSourcePath, String sRootPath, int nLevel, double progStart, double progTarget)
@@ -240,7 +240,7 @@ namespace Moose
                                 if (sComponents[sComponents.GetLength(0)-2].LastIndexOf(".lnk") > 0)
                                     sArtistName = sComponents[sComponents.GetLength(0)-2];
                                 if (sComponents[sComponents.GetLength(0)-1].LastIndexOf(".lnk") > 0)
-                                    sAlbumName = sComponents[sComponents.GetLength(0)-2];
+                                    sAlbumName = sComponents[sComponents.GetLength(0)-1];
 
                                 String sD = sDirectory;
                                 if (sD[sD.Length - 1] != '\\')

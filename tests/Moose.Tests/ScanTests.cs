@@ -59,6 +59,7 @@ namespace Moose.Tests
             MakeFile("music/Amber Lane/Harbour Songs/02 Tidewater.FLAC");
             MakeFile("music/Amber Lane/Harbour Songs/cover.jpg");
             MakeFile("music/Amber Lane/Harbour Songs/notes.txt");
+            MakeFile("music/Amber Lane/Harbour Songs/back.bmp");
             MakeFile("music/Amber Lane/Northern Lights/01 Northern Lights.ogg");
             MakeFile("music/Sigrún Ólafsdóttir/Ljós/05 Þögn.mp3");
             MakeFile("music/Empty/Nothing/readme.txt");
