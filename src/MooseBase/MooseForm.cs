@@ -107,12 +107,12 @@ namespace Moose
 							} break;
 							case "time":
 							{
-								double dTime = System.Convert.ToDouble(sValue);
+								double dTime = System.Convert.ToDouble(sValue, System.Globalization.CultureInfo.InvariantCulture);
 								m_frmPlaying.PlayerInfo.UpdateTime(dTime);
 							} break;
 							case "duration":
 							{
-								double dLength = System.Convert.ToDouble(sValue);
+								double dLength = System.Convert.ToDouble(sValue, System.Globalization.CultureInfo.InvariantCulture);
 								
 								if (m_bBuildingPlaylist && m_nPlaylistBuildingPass !=2)
 									break;
@@ -127,7 +127,7 @@ namespace Moose
 							} break;
 							case "mixer%20volume":
 							{
-								double dVol = System.Convert.ToDouble(sValue);
+								double dVol = System.Convert.ToDouble(sValue, System.Globalization.CultureInfo.InvariantCulture);
 								
 								if (m_frmPlaying.PlayerInfo.GetVolume() != dVol)
 								{
@@ -353,7 +353,7 @@ namespace Moose
 
 							case "signalstrength":
 							{
-								double dSignal = System.Convert.ToDouble(sValue);
+								double dSignal = System.Convert.ToDouble(sValue, System.Globalization.CultureInfo.InvariantCulture);
 								m_frmPlaying.PlayerInfo.UpdateStrength(dSignal);
 							} break;
 
