@@ -529,7 +529,7 @@ namespace Moose
 							DoTelnetStuff("refresh_dynamicplaylists");
 							return;
 						}
-						else if (!e.Command.StartsWith("refresh radio") && e.Command == "updateplaylistviews")
+						else if (!e.Command.StartsWith("refresh radio") && e.Command.EndsWith("updateplaylistviews"))
 						{
 							UpdatePlaylistViews();
 							return;
