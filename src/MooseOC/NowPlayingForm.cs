@@ -261,7 +261,7 @@ namespace Moose
 			}
 			else if (BackgroundCycleMode == MooseOptions.BackgroundMode.Complex)
 			{
-				if (!m_bShowingBriefly && m_timer.Interval == 10000)
+				if (!m_bShowingBriefly)
 				{
 					m_GraphicsUtils.UpdateComplexBackground();
 					m_timer.Interval = 10000;
