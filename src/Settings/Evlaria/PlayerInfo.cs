@@ -50,7 +50,7 @@ namespace Moose
             string sReturn1 = Set1(sTitle, sArtist, sAlbum, sPath, sCurrentTitle, sPlaylistName);
             bool bDisplayValueChanged = !String.IsNullOrEmpty(sReturn1);
             string sReturn2 = Set2(sMode, nPlayingIndex, nPlayingTotal, sBitrate);            
-            bool bStreamingDisplayValueChanged = !String.IsNullOrEmpty(sReturn1);
+            bool bStreamingDisplayValueChanged = !String.IsNullOrEmpty(sReturn2);
             string sEventDetails = sReturn1 + sReturn2;
 
             if (!String.IsNullOrEmpty(sEventDetails))
