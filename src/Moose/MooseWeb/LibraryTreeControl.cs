@@ -2509,7 +2509,7 @@ namespace Moose
                                 sDuration = "";
                                 try
                                 {
-                                    int nDuration = (int) double.Parse( sValue );
+                                    int nDuration = (int) double.Parse( sValue, System.Globalization.CultureInfo.InvariantCulture );
                                     int nMinutes = nDuration / 60;
                                     nDuration = nDuration - (nMinutes * 60);
                                     sDuration = nMinutes.ToString() + ":" + nDuration.ToString();
