@@ -257,6 +257,35 @@ namespace Moose.Tests
         }
 
         [Fact]
+        public void LibraryItems_PlaylistLoadsGenreInserts_ViewsUpdateLocally()
+        {
+            FakeCli cli = new FakeCli();
+            MooseRun run = new MooseRun(cli, "", "");
+            try
+            {
+                Assert.True(WaitFor(() => cli.Count("listen 1") == 1, 15));
+
+                run.Form.Invoke(new MethodInvoker(() =>
+                {
+                    run.Form.PlayLibraryItem(new Library.SSPlaylist("Evening", 100), QueueMode.Play);
+                    run.Form.PlayLibraryItem(new Library.Genre("Folk", 7), QueueMode.Insert);
+                }));
+                run.Send("updateplaylistviews");
+                run.Send("MACRO:SERVER:rescan");
+
+                Assert.True(WaitFor(() => cli.Count("rescan") == 1, 5), string.Join(" | ", cli.Commands));
+                Assert.Equal(1, cli.Count(Mac + " playlistcontrol cmd:load playlist_id:100"));
+                Assert.Equal(1, cli.Count(Mac + " playlistcontrol cmd:insert genre_id:7"));
+                Assert.DoesNotContain(cli.Commands, x => x.Contains("updateplaylistviews"));
+            }
+            finally
+            {
+                Shutdown(run);
+                cli.Stop();
+            }
+        }
+
+        [Fact]
         public void OpenLink_OnUnix_RunsTheBrowserWithTheWholeAddress()
         {
             if (Environment.OSVersion.Platform != PlatformID.Unix)
