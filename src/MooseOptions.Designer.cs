@@ -6,7 +6,7 @@ namespace Moose
 {
 	/// <summary>
 	/// The Options dialog's controls: one tab page per group of settings.
-	/// The values are filled in by OnLoad (Moose.2.cs) and read back by the handlers.
+	/// The values are filled in by OnLoad (MooseOptions.SaveRegistry.cs) and read back by the handlers.
 	/// </summary>
 	public partial class MooseOptions
 	{
