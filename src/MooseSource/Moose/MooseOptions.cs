@@ -69,11 +69,11 @@ namespace Moose
                     string sMinimise = (string)myKey.GetValue("MinimiseToTray", "False");
                     m_bMinimiseToTray = (sMinimise == "True");
 
-                    string sHotKeys = (string)myKey.GetValue("DisableScreensavers", "False");
-                    m_bDisableScreensavers = (sHotKeys == "True");
+                    string sDisableScreensavers = (string)myKey.GetValue("DisableScreensavers", "False");
+                    m_bDisableScreensavers = (sDisableScreensavers == "True");
 
-                    string sHotKeys2 = (string)myKey.GetValue("GlobalHotKeys", "False");
-                    m_bGlobalHotKeys = (sHotKeys2 == "True");
+                    string sGlobalHotKeys = (string)myKey.GetValue("GlobalHotKeys", "False");
+                    m_bGlobalHotKeys = (sGlobalHotKeys == "True");
 
                     string sMediaKeys = (string)myKey.GetValue("MediaKeys", "False");
                     m_bMediaKeys = (sMediaKeys == "True");
@@ -114,8 +114,8 @@ namespace Moose
                     string sTips = (string)myKey.GetValue("ShowTooltips", "True");
                     m_bShowTooltips = (sTips == "True");
 
-                    string sCloseableParty = (string)myKey.GetValue("PartyShowContextMenus", "True");
-                    m_bPartyShowContextMenus = (sCloseableParty == "True");
+                    string sPartyShowContextMenus = (string)myKey.GetValue("PartyShowContextMenus", "True");
+                    m_bPartyShowContextMenus = (sPartyShowContextMenus == "True");
 
                     string sMainMenuParty = (string)myKey.GetValue("PartyShowMainMenu", "True");
                     m_bPartyShowMainMenu = (sMainMenuParty == "True");
@@ -217,8 +217,8 @@ namespace Moose
                     string sShowTracknum = (string)myKey.GetValue("ShowTrackNumInTitle", "True");
                     m_bShowTrackNumInTitle = (sShowTracknum == "True");
 
-                    string sNoTags = (string)myKey.GetValue("UseTagsForNowPlaying", "True");
-                    m_bUseTagsForNowPlaying = (sNoTags == "True");
+                    string sUseTags = (string)myKey.GetValue("UseTagsForNowPlaying", "True");
+                    m_bUseTagsForNowPlaying = (sUseTags == "True");
 
                     string sUseIDForCoverArt = (string)myKey.GetValue("UseIDForNowPlayingCover", "True");
                     m_bUseIDForNowPlayingCover = (sUseIDForCoverArt == "True");
