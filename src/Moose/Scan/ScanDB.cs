@@ -639,7 +639,7 @@ namespace Moose
                         }
 
                         string sAlbumValidArtist = "";
-                        string sContributorNew = "";
+                        string sArtistNameSort = "";
                         string sAlbumTitle = "";
                         int nAlbumDBID = -1;
                         int nAlbumYear = -1;
@@ -872,24 +872,24 @@ namespace Moose
                                 {
                                     MooseOptions.AddToLog("DoSqLiteScan: HaveContributorAlbumTable");
 
-                                    sqlSchema.ArtistRoles iRual = sqlSchema.ArtistRoles.Artist;
+                                    sqlSchema.ArtistRoles iPreferredRole = sqlSchema.ArtistRoles.Artist;
                                
                                     if (FavourAlbumArtistOverArtist)
-                                        iRual = sqlSchema.ArtistRoles.AlbumArtist;
+                                        iPreferredRole = sqlSchema.ArtistRoles.AlbumArtist;
 
                                     SQLiteCommand sqlite_cmdFive = sqlite_conn2.CreateCommand();
                                     MooseOptions.AddToLog("DoSqLiteScan: sqlite_conn2.CreateCommand 3");
                                    
                                     sqlite_cmdFive.CommandText = "SELECT " + schema.indexContributorAlbums.QueryString + " FROM contributor_album WHERE album = '" + nAlbumDBID + "'";
-                                    if (iRual == sqlSchema.ArtistRoles.Artist)
+                                    if (iPreferredRole == sqlSchema.ArtistRoles.Artist)
                                         sqlite_cmdFive.CommandText += 
                                             " AND " + schema.indexContributorAlbums.sRole + 
-                                            " = '" + (int)iRual + "'";
+                                            " = '" + (int)iPreferredRole + "'";
 
                                     SQLiteDataReader readerContributorAlbum = sqlite_cmdFive.ExecuteReader();
                                     sqlite_cmdFive.Dispose();
 
-                                    if (iRual == sqlSchema.ArtistRoles.Artist)
+                                    if (iPreferredRole == sqlSchema.ArtistRoles.Artist)
                                         if (readerContributorAlbum.Read())
                                         {
                                             try
@@ -1073,7 +1073,7 @@ namespace Moose
 
                                     try
                                     {
-                                        sContributorNew = MooseForm.stringDecode(readerArtist.GetString(schema.indexArtists.iNAMESORT));
+                                        sArtistNameSort = MooseForm.stringDecode(readerArtist.GetString(schema.indexArtists.iNAMESORT));
                                     }
                                     catch { }
                                 }
@@ -1122,7 +1122,7 @@ namespace Moose
                             if (sAlbumValidArtist == "") // dont create "No artist"
                             {
                                 sAlbumValidArtist = "!No Artist";
-                                sContributorNew = "";
+                                sArtistNameSort = "";
                             }
 
                             if (sAlbumTitle == "") // dont create "No album"
@@ -1140,13 +1140,13 @@ namespace Moose
                             if (bAlbumCompilation)
                             {
                                 sAlbumValidArtist = "Various Artists";
-                                sContributorNew = "Various Artists";
+                                sArtistNameSort = "Various Artists";
                             }
 
                             Library.Artist thisArtist = library.FindArtist(sAlbumValidArtist);
                             if (thisArtist == null)
                             {
-                                thisArtist = library.AddArtist(sAlbumValidArtist, sArtistMBID, DateLastAdded, nArtistDBID, sContributorNew);
+                                thisArtist = library.AddArtist(sAlbumValidArtist, sArtistMBID, DateLastAdded, nArtistDBID, sArtistNameSort);
                                 Library.LastArtist = thisArtist;
                             }
 
@@ -1789,7 +1789,7 @@ namespace Moose
                         #endregion
 
                         string sAlbumValidArtist = "";
-                        string sContributorNew = "";
+                        string sArtistNameSort = "";
                         string sAlbumTitle = "";
                         int nAlbumDBID = -1;
                         int nAlbumYear = -1;
@@ -2023,7 +2023,7 @@ namespace Moose
                             { //problemo with album table
 
                                 //1=ARTIST 5=ALBUMARTIST
-                                sqlSchema.ArtistRoles iRual = sqlSchema.ArtistRoles.Artist;
+                                sqlSchema.ArtistRoles iPreferredRole = sqlSchema.ArtistRoles.Artist;
 
                                 if (FavourPrimaryArtistOverArtist && nPrimaryArtist != -1)
                                 {
@@ -2035,19 +2035,19 @@ namespace Moose
                                     MooseOptions.AddToLog("DoMySqlScan: HaveContributorAlbumTable");
 
                                     if (FavourAlbumArtistOverArtist)
-                                        iRual = sqlSchema.ArtistRoles.AlbumArtist;
+                                        iPreferredRole = sqlSchema.ArtistRoles.AlbumArtist;
 
                                     MySqlCommand mysql_cmdFive = mysql_conn2.CreateCommand();
                                     MooseOptions.AddToLog("DoMySqlScan: mysql_conn2.CreateCommand 3");
                                     mysql_cmdFive.CommandText = "SELECT " + schema.indexContributorAlbums.QueryString + " FROM contributor_album WHERE album = '" + nAlbumDBID + "'";
-                                    if (iRual == sqlSchema.ArtistRoles.Artist)
+                                    if (iPreferredRole == sqlSchema.ArtistRoles.Artist)
 
-                                        mysql_cmdFive.CommandText += " AND " + schema.indexContributorAlbums.sRole + " = '" + (int)iRual + "'";
+                                        mysql_cmdFive.CommandText += " AND " + schema.indexContributorAlbums.sRole + " = '" + (int)iPreferredRole + "'";
 
                                     MySqlDataReader readerContributorAlbum = mysql_cmdFive.ExecuteReader();
                                     mysql_cmdFive.Dispose();
 
-                                    if (iRual == sqlSchema.ArtistRoles.Artist)
+                                    if (iPreferredRole == sqlSchema.ArtistRoles.Artist)
                                         if (readerContributorAlbum.Read())
                                         {
                                             try
@@ -2105,7 +2105,7 @@ namespace Moose
                                         if (iRole == sqlSchema.ArtistRoles.TrackArtist)
                                             sTrackArtist = sGenericArtist;
 
-                                        if (iRole == iRual)
+                                        if (iRole == iPreferredRole)
                                             sArtistID = sGenericArtist;
                                     }
 
@@ -2165,13 +2165,13 @@ namespace Moose
                                     try
                                     {
                                         byte[] p = (byte[])readerArtist.GetValue(schema.indexArtists.iNAMESORT);
-                                        sContributorNew = System.Text.Encoding.UTF8.GetString(p, 0, p.Length);
+                                        sArtistNameSort = System.Text.Encoding.UTF8.GetString(p, 0, p.Length);
                                     }
                                     catch
                                     {
                                         try
                                         {
-                                            sContributorNew = MooseForm.stringDecode(readerArtist.GetString(schema.indexArtists.iNAMESORT));
+                                            sArtistNameSort = MooseForm.stringDecode(readerArtist.GetString(schema.indexArtists.iNAMESORT));
                                         }
                                         catch { }
                                     }
@@ -2222,7 +2222,7 @@ namespace Moose
                                 if (sAlbumValidArtist == "") // dont create "No artist"
                                 {
                                     sAlbumValidArtist = "!No Artist";
-                                    sContributorNew = "";
+                                    sArtistNameSort = "";
                                 }
                             
 
@@ -2242,14 +2242,14 @@ namespace Moose
                                 if (bAlbumCompilation)
                                 {
                                     sAlbumValidArtist = "Various Artists";
-                                    sContributorNew = "Various Artists";
+                                    sArtistNameSort = "Various Artists";
                                 }
 
                                 #region find artist
                                 Library.Artist thisArtist = library.FindArtist(sAlbumValidArtist);
                                 if (thisArtist == null)
                                 {
-                                    thisArtist = library.AddArtist(sAlbumValidArtist, sArtistMBID, DateLastAdded, nArtistDBID, sContributorNew);
+                                    thisArtist = library.AddArtist(sAlbumValidArtist, sArtistMBID, DateLastAdded, nArtistDBID, sArtistNameSort);
                                     Library.LastArtist = thisArtist;
                                 }
 
@@ -2307,8 +2307,8 @@ namespace Moose
                     MooseOptions.AddToLog("About to get next track");
                     if (bSlowerScan)
                     {
-                        uint iIDtempp=0;
-                        if (alTrackIDList.Count > 0) iIDtempp = (uint)alTrackIDList[0];
+                        uint nNextTrackID=0;
+                        if (alTrackIDList.Count > 0) nNextTrackID = (uint)alTrackIDList[0];
                         try
                         {
                             if (readerTrack != null)
@@ -2329,7 +2329,7 @@ namespace Moose
                         }
                         catch
                         {
-                            MooseOptions.AddToLog("Problem with slow scan (Count: " + alTrackIDList.Count + ") (ID: " + iIDtempp + ")");
+                            MooseOptions.AddToLog("Problem with slow scan (Count: " + alTrackIDList.Count + ") (ID: " + nNextTrackID + ")");
                         }
                     }
                     else
@@ -2519,13 +2519,13 @@ namespace Moose
 
             SQLiteConnection sqlite_conn = null;
             bool bCancelled = false;
-            string junk;
+            string sSQLiteVersion;
             string sConnectionString = "";
 
             try
             {
-                junk = SQLiteConnection.SQLiteVersion;
-                MooseOptions.AddToLog("GetLastRescanTimeSQLite using: " + junk);
+                sSQLiteVersion = SQLiteConnection.SQLiteVersion;
+                MooseOptions.AddToLog("GetLastRescanTimeSQLite using: " + sSQLiteVersion);
 
                 sConnectionString = ScanDB.GetSQLiteConnectionString(sDBFile);
 
