@@ -77,15 +77,15 @@ namespace Moose
                     this.m_tableLinks.Clear();
                     while (true)
                     {
-                        string str = reader.ReadLine();
-                        if (str == null)
+                        string sLine = reader.ReadLine();
+                        if (sLine == null)
                         {
                             break;
                         }
-                        if (str.IndexOf(":") > 0)
+                        if (sLine.IndexOf(":") > 0)
                         {
-                            string sSourceLnk = str.Substring(0, str.IndexOf(":"));
-                            string sDestPath = str.Substring(str.IndexOf(":") + 1);
+                            string sSourceLnk = sLine.Substring(0, sLine.IndexOf(":"));
+                            string sDestPath = sLine.Substring(sLine.IndexOf(":") + 1);
                             sSourceLnk = sSourceLnk.Trim();
                             sDestPath = sDestPath.Trim();
                             this.m_tableLinks.Add(sSourceLnk, sDestPath);
@@ -112,10 +112,10 @@ namespace Moose
                 try
                 {
                     char[] trimChars = new char[] { '/', '\\' };
-                    int num = key.LastIndexOfAny(trimChars);
-                    if (num > 0)
+                    int nLastSeparator = key.LastIndexOfAny(trimChars);
+                    if (nLastSeparator > 0)
                     {
-                        key = key.Substring(num + 1);
+                        key = key.Substring(nLastSeparator + 1);
                     }
                 }
                 catch

@@ -150,10 +150,10 @@ namespace Moose
             for( int i =0; i < 5; i++ )
                 sTrackInfo[i] = "";
 
-            Regex MoosePattern = new Regex(@" ");
+            Regex SpacePattern = new Regex(@" ");
             Regex AttributePattern = new Regex(@"(?<key>[^3A]+)%3A(?<value>.+)");
 
-            foreach( string sParameter in MoosePattern.Split(sReply) )
+            foreach( string sParameter in SpacePattern.Split(sReply) )
             {
                 try
                 {
