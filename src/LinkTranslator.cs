@@ -125,8 +125,7 @@ namespace Moose
             }
             if (this.m_tableLinks.ContainsKey(key))
             {
-                string str2 = (string) this.m_tableLinks[key];
-                return str2;
+                return (string) this.m_tableLinks[key];
             }
             if (bReturnInputIfNoMatch)
             {

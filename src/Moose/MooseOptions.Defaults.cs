@@ -207,8 +207,7 @@ namespace Moose
 		{
 			get
 			{
-				string sPath = "http://" + ServerIP + ":" + m_sServerPort + "/";
-				return sPath;
+				return "http://" + ServerIP + ":" + m_sServerPort + "/";
 			}
 		}
 		public string ServerPort

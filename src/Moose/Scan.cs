@@ -221,7 +221,7 @@ namespace Moose
                         if (dParent.Parent != null &&
                             dParent.Parent.Parent != null &&
                             dParent.Parent.Parent.FullName != null)
-                            sDirectory = dParent.Parent.Parent.FullName.ToString ();
+                            sDirectory = dParent.Parent.Parent.FullName;
 
                         if (sRootPath.LastIndexOf (".lnk") > 0)
                         {

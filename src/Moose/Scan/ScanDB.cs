@@ -1213,7 +1213,7 @@ namespace Moose
                     catch { }
                     try
                     {
-                        sGenreName = MooseForm.stringDecode(Convert.ToString(readerGenre.GetString(1)));
+                        sGenreName = MooseForm.stringDecode(readerGenre.GetString(1));
                     }
                     catch { }
 

@@ -500,8 +500,7 @@ namespace Moose
 
 		bool isNumeric(string stringToCheck)
 		{
-			Regex myRegex = new Regex(@"(^[-+]?\d+(,?\d*)*\.?\d*([Ee][-+]\d*)?$)|(^[-+]?\d?(,?\d*)*\.\d+([Ee][-+]\d*)?$)");
-			return myRegex.Match(stringToCheck).Success;
+			return new Regex(@"(^[-+]?\d+(,?\d*)*\.?\d*([Ee][-+]\d*)?$)|(^[-+]?\d?(,?\d*)*\.\d+([Ee][-+]\d*)?$)").Match(stringToCheck).Success;
 		}
 
 		private void textBoxPort_TextChanged(object sender, System.EventArgs e)
