@@ -894,7 +894,7 @@ namespace Moose
                                         {
                                             try
                                             {
-                                                nContributor = readerContributorAlbum.GetInt32(schema.indexContributorTracks.iCONTRIBUTOR);
+                                                nContributor = readerContributorAlbum.GetInt32(schema.indexContributorAlbums.iCONTRIBUTOR);
                                             }
                                             catch { }
                                         }
@@ -930,7 +930,7 @@ namespace Moose
                                             catch { }
                                             try
                                             {
-                                                nContributor = readerContributorAlbum.GetInt32(schema.indexContributorTracks.iCONTRIBUTOR);
+                                                nContributor = readerContributorAlbum.GetInt32(schema.indexContributorAlbums.iCONTRIBUTOR);
                                             }
                                             catch { }
                                         }
@@ -950,7 +950,7 @@ namespace Moose
                                             catch { }
                                             try
                                             {
-                                                nContributor = readerContributorAlbum.GetInt32(schema.indexContributorTracks.iCONTRIBUTOR);
+                                                nContributor = readerContributorAlbum.GetInt32(schema.indexContributorAlbums.iCONTRIBUTOR);
                                             }
                                             catch { }
                                         }
@@ -967,7 +967,7 @@ namespace Moose
                                             catch { }
                                             try
                                             {
-                                                nContributor = readerContributorAlbum.GetInt32(schema.indexContributorTracks.iCONTRIBUTOR);
+                                                nContributor = readerContributorAlbum.GetInt32(schema.indexContributorAlbums.iCONTRIBUTOR);
                                             }
                                             catch { }
                                         }
@@ -984,7 +984,7 @@ namespace Moose
                                             catch { }
                                             try
                                             {
-                                                nContributor = readerContributorAlbum.GetInt32(schema.indexContributorTracks.iCONTRIBUTOR);
+                                                nContributor = readerContributorAlbum.GetInt32(schema.indexContributorAlbums.iCONTRIBUTOR);
                                             }
                                             catch { }
                                         }
@@ -1001,7 +1001,7 @@ namespace Moose
                                             catch { }
                                             try
                                             {
-                                                nContributor = readerContributorAlbum.GetInt32(schema.indexContributorTracks.iCONTRIBUTOR);
+                                                nContributor = readerContributorAlbum.GetInt32(schema.indexContributorAlbums.iCONTRIBUTOR);
                                             }
                                             catch { }
                                         }
@@ -1018,7 +1018,7 @@ namespace Moose
                                             catch { }
                                             try
                                             {
-                                                nContributor = readerContributorAlbum.GetInt32(schema.indexContributorTracks.iCONTRIBUTOR);
+                                                nContributor = readerContributorAlbum.GetInt32(schema.indexContributorAlbums.iCONTRIBUTOR);
                                             }
                                             catch { }
                                         }
@@ -1197,7 +1197,7 @@ namespace Moose
 
                 #region adding Genres
                 SQLiteCommand sqlite_cmdG = sqlite_conn1.CreateCommand();
-                sqlite_cmdG.CommandText = "SELECT id,name FROM genres";
+                sqlite_cmdG.CommandText = "SELECT " + schema.indexGenres.QueryString + " FROM genres";
 
                 SQLiteDataReader readerGenre = sqlite_cmdG.ExecuteReader();
                 sqlite_cmdG.Dispose();
@@ -1208,12 +1208,12 @@ namespace Moose
                     string sGenreName = "";
                     try
                     {
-                        nGenreID = readerGenre.GetInt32(0);
+                        nGenreID = readerGenre.GetInt32(schema.indexGenres.iID);
                     }
                     catch { }
                     try
                     {
-                        sGenreName = MooseForm.stringDecode(readerGenre.GetString(1));
+                        sGenreName = MooseForm.stringDecode(readerGenre.GetString(schema.indexGenres.iNAME));
                     }
                     catch { }
 
@@ -1406,7 +1406,7 @@ namespace Moose
                 MooseOptions.AddToLog("EXCEPTION: Error connecting to the MySql server: " + e.Message);
 
                 string sAdditionalSupport = "";
-                if (e.Number == 1042)
+                if (e.Number == (int)MySqlErrorCode.UnableToConnectToHost)
                     sAdditionalSupport = "\nThis could happen if port 9092 or mysqld.exe is not allowed through a firewall on the server machine. Alternatively if MySQL is bound to the local machine via the my.tt file, or if MySQL has recently been unbound but not restarted.";
                 MessageBox.Show("Problem connecting to MySql server: " + e.Message + sAdditionalSupport, "MySql Scanning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 
