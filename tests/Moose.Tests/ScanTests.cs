@@ -91,7 +91,7 @@ namespace Moose.Tests
             }
         }
 
-        // a SqueezeCenter 7 / LMS style library.db (scan.md 1b)
+        // a SqueezeCenter 7 / LMS style library.db
         private string MakeServerDB(string sSchemaVersion)
         {
             string sDB = Path.Combine(m_sTemp, "library.db");
