@@ -1002,12 +1002,12 @@ namespace Moose
             }
             else
             {
-                string sFileArtist, sFileAlbum;
-                int artIndex = -1;
-                int albIndex = -1;
-                int sgIndex = -1;
+                string sBrowse, sResolvedSongPath;
+                int nSongID = -1;
+                int nAlbumID = -1;
+                int nArtistID = -1;
                 Library.BaseEntry entry = null;
-                GetSelectionPath(out sFileArtist, out sFileAlbum, out artIndex, out albIndex, out sgIndex, out entry);
+                GetSelectionPath(out sBrowse, out sResolvedSongPath, out nSongID, out nAlbumID, out nArtistID, out entry);
 
                 if (entry != null && this.PlayLibraryItem != null)
                 {

@@ -507,13 +507,13 @@ namespace Moose
         private void DoContextMenuAddToSomething(LibraryTreeControl.AddToType type)
         {
             if (Library == null) return;
-            string artistName, albumName;
-            int artistIndex = -1;
-            int albumIndex = -1;
-            int songIndex = -1;
+            string sBrowse, sResolvedSongPath;
+            int nSongID = -1;
+            int nAlbumID = -1;
+            int nArtistID = -1;
             Library.BaseEntry li = null;
 
-            GetSelectionPath(out artistName, out albumName, out artistIndex, out albumIndex, out songIndex, out li);
+            GetSelectionPath(out sBrowse, out sResolvedSongPath, out nSongID, out nAlbumID, out nArtistID, out li);
 
             if (li != null)
             {
