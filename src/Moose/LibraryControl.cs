@@ -55,16 +55,16 @@ namespace Moose
                 int textSpace = constructImage.Width - iAlbumImageSize;
                 StringFormat drawFormat = new StringFormat(System.Drawing.StringFormatFlags.LineLimit);
                 drawFormat.Alignment = StringAlignment.Center;
-                string nameistan = album.Name;
-                nameistan = nameistan + "\n" + album.Artist.Name;
+                string sLabel = album.Name;
+                sLabel = sLabel + "\n" + album.Artist.Name;
                 if (album.Year != 0)
                 {
-                    nameistan = nameistan + "\n" + album.Year;
+                    sLabel = sLabel + "\n" + album.Year;
                 }
-                SizeF sizestan = graphicsImage.MeasureString(nameistan, this.Font, textSpace, drawFormat);
+                SizeF labelSize = graphicsImage.MeasureString(sLabel, this.Font, textSpace, drawFormat);
                 float xstart = iAlbumImageSize;
-                int ystart = (int)((constructImage.Height - sizestan.Height) / 2f);
-                int Xdiff = (int)((textSpace - sizestan.Width) / 2f);
+                int ystart = (int)((constructImage.Height - labelSize.Height) / 2f);
+                int Xdiff = (int)((textSpace - labelSize.Width) / 2f);
                 if (iAlbumImageSize > 0)
                 {
                     Xdiff = 0;
@@ -73,13 +73,13 @@ namespace Moose
                 {
                     ystart = 0;
                 }
-                var r_text = new RectangleF(xstart + Xdiff, ystart, sizestan.Width, sizestan.Height);
+                var r_text = new RectangleF(xstart + Xdiff, ystart, labelSize.Width, labelSize.Height);
 
                 // Highlight box on text
                 graphicsImage.FillRectangle(System.Drawing.SystemBrushes.Highlight, r_text);
 
                 // Draw text
-                graphicsImage.DrawString(nameistan, Font, System.Drawing.SystemBrushes.HighlightText, r_text, drawFormat);
+                graphicsImage.DrawString(sLabel, Font, System.Drawing.SystemBrushes.HighlightText, r_text, drawFormat);
 
                 // Cleanup
                 drawFormat.Dispose();
@@ -89,19 +89,19 @@ namespace Moose
                 // Centered Text
                 StringFormat drawFormat = new StringFormat(System.Drawing.StringFormatFlags.LineLimit);
                 drawFormat.Alignment = StringAlignment.Center;
-                string nameistan = item.ToString();
-                SizeF sizestan = graphicsImage.MeasureString(nameistan, this.Font, constructImage.Width, drawFormat);
+                string sLabel = item.ToString();
+                SizeF labelSize = graphicsImage.MeasureString(sLabel, this.Font, constructImage.Width, drawFormat);
 
                 // Offset text centered
-                int xstart = 0;
-                int Xdiff = (int)((constructImage.Width - sizestan.Width) / 2f);
-                var r_text = new RectangleF(Xdiff, xstart, sizestan.Width, sizestan.Height);
+                int ystart = 0;
+                int Xdiff = (int)((constructImage.Width - labelSize.Width) / 2f);
+                var r_text = new RectangleF(Xdiff, ystart, labelSize.Width, labelSize.Height);
 
                 // Highlight box on text
                 graphicsImage.FillRectangle(System.Drawing.SystemBrushes.Highlight, r_text);
 
                 // Draw text
-                graphicsImage.DrawString(nameistan, Font, System.Drawing.SystemBrushes.HighlightText, r_text, drawFormat);
+                graphicsImage.DrawString(sLabel, Font, System.Drawing.SystemBrushes.HighlightText, r_text, drawFormat);
 
                 // Cleanup
                 drawFormat.Dispose();
@@ -822,19 +822,19 @@ namespace Moose
                 Color colNormFore = Color.DarkBlue;
                 Color colGreyFore = Color.FromArgb(100, Color.DarkBlue);
 
-                string bandname = "";
-                string albumname = "";
-                buttonCurrent.Enabled = ShouldCurrentButtonBeEnabled(ref bandname, ref albumname);
+                string sAlbum = "";
+                string sArtist = "";
+                buttonCurrent.Enabled = ShouldCurrentButtonBeEnabled(ref sAlbum, ref sArtist);
 
                 Color colButtonBase = colNormBack;
-                Color colButtonBack = colNormFore;
+                Color colButtonFore = colNormFore;
                 if (buttonCurrent.Enabled == false)
                 {
                     colButtonBase = colGreyBack;
-                    colButtonBack = colGreyFore;
+                    colButtonFore = colGreyFore;
                 }
                 buttonCurrent.ColorBase = colButtonBase;
-                buttonCurrent.ForeColor = colButtonBack;
+                buttonCurrent.ForeColor = colButtonFore;
 
                 bool songselected = (gvSongs.SelectedRows.Count > 0
                     || listBoxAlbums.SelectedItem != null
@@ -847,21 +847,21 @@ namespace Moose
                 buttonPlay.Enabled = songselected;
 
                 colButtonBase = colNormBack;
-                colButtonBack = colNormFore;
+                colButtonFore = colNormFore;
                 if (songselected == false)
                 {
                     colButtonBase = colGreyBack;
-                    colButtonBack = colGreyFore;
+                    colButtonFore = colGreyFore;
                 }
 
                 buttonAdd.ColorBase = colButtonBase;
-                buttonAdd.ForeColor = colButtonBack;
+                buttonAdd.ForeColor = colButtonFore;
 
                 buttonInsert.ColorBase = colButtonBase;
-                buttonInsert.ForeColor = colButtonBack;
+                buttonInsert.ForeColor = colButtonFore;
 
                 buttonPlay.ColorBase = colButtonBase;
-                buttonPlay.ForeColor = colButtonBack;
+                buttonPlay.ForeColor = colButtonFore;
             }
             catch (Exception)
             {
