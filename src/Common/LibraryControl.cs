@@ -891,8 +891,8 @@ namespace Moose
                 lb.SetSelected(nIndex, true);
 
                 int nTop = lb.TopIndex;
-                int zero = lb.Height / lb.ItemHeight;
-                int x = (nIndex - (zero / 2));
+                int nVisibleItems = lb.Height / lb.ItemHeight;
+                int x = (nIndex - (nVisibleItems / 2));
                 if (x < 0)
                     x = 0;
                 lb.TopIndex = x;

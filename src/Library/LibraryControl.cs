@@ -521,7 +521,7 @@ namespace Moose
             return genre;
         }
 
-        private string GetTrackNumber(Library.Album album)
+        private string GetTrackCountText(Library.Album album)
         {
             int iSongs = album.ListSongs.Count;
 
@@ -558,7 +558,7 @@ namespace Moose
                 sYear = album.Year.ToString();
             }
 
-            string sTracks = GetTrackNumber(album);
+            string sTracks = GetTrackCountText(album);
             string sGenre = GetListOfGenres(album);            
             string value = "";
 
@@ -700,7 +700,7 @@ namespace Moose
                     textRect = new Rectangle(e.Bounds.X + e.Bounds.Width - 94, e.Bounds.Y + 1, 56, e.Bounds.Height - 2);
                     sf.Alignment = StringAlignment.Near;
 
-                    string sTracks = GetTrackNumber(album);
+                    string sTracks = GetTrackCountText(album);
                     g.DrawString(sTracks, e.Font, textBrush, textRect, sf);
 
                     textRect = new Rectangle(e.Bounds.X + e.Bounds.Width - 100, e.Bounds.Y + 2, 1, e.Bounds.Height - 3);
