@@ -1453,36 +1453,36 @@ namespace Moose
         {
             if ( album == null )
                 return "No album info";
-            string sDisplayName = "";
+            string sDetails = "";
 			if ( album.Disc > 0 )
 			{
-				if ( sDisplayName.Length > 0 )
-					sDisplayName += ", ";
-                sDisplayName += "Disc " + album.Disc;
+				if ( sDetails.Length > 0 )
+					sDetails += ", ";
+                sDetails += "Disc " + album.Disc;
 			}
             if ( album.ListSongs != null && album.ListSongs.Count > 0 )
             {
-                if ( sDisplayName.Length > 0 )
-                    sDisplayName += ", ";
-                sDisplayName += album.ListSongs.Count + " tracks";
+                if ( sDetails.Length > 0 )
+                    sDetails += ", ";
+                sDetails += album.ListSongs.Count + " tracks";
             }
 			if ( album.ContentType != null && album.ContentType .Length > 0)
 			{
-				if ( sDisplayName.Length > 0 )
-					sDisplayName += ", ";
-			    sDisplayName += album.ContentType;
+				if ( sDetails.Length > 0 )
+					sDetails += ", ";
+			    sDetails += album.ContentType;
 			}
-			string sArtist = album.Name;
+			string sDisplayName = album.Name;
             if ( album.Artist != null && string.IsNullOrEmpty( album.Artist.Name ) == false )
-                sArtist += " [" + album.Artist.Name +"]";
+                sDisplayName += " [" + album.Artist.Name +"]";
             if ( album.Year > 0 )
             {
-                if ( sArtist.Contains( album.Year.ToString() ) == false )
-                    sArtist += ", " + album.Year;
+                if ( sDisplayName.Contains( album.Year.ToString() ) == false )
+                    sDisplayName += ", " + album.Year;
             }
-			if ( sDisplayName .Length > 0 )
-				sArtist += " (" + sDisplayName + ")";
-		    return sArtist;
+			if ( sDetails .Length > 0 )
+				sDisplayName += " (" + sDetails + ")";
+		    return sDisplayName;
         }
 
         private void PopulateAlbums( LibraryTreeNode node )
@@ -2020,10 +2020,10 @@ namespace Moose
                                 sIcon = sValue;
                                 if ( sIcon.StartsWith("plugin"))
                                 {
-                                    string sSlash = MooseForm.Options.ServerPath;
-                                    if ( sSlash.EndsWith( "\\" ) == false && sSlash.EndsWith( "/" ) == false )
-                                        sSlash += "/";
-                                    sIcon = sSlash + sValue ;
+                                    string sServerPath = MooseForm.Options.ServerPath;
+                                    if ( sServerPath.EndsWith( "\\" ) == false && sServerPath.EndsWith( "/" ) == false )
+                                        sServerPath += "/";
+                                    sIcon = sServerPath + sValue ;
                                 }
                                 break;
                             default:
