@@ -1963,7 +1963,7 @@ namespace Moose
             }
 			if ( sSiteLower == "moreradio" )
 				return 4;
-            return 2;
+            return iconMusic;
         }
 
         public bool DecodeRadios( ref string sReply )
@@ -2447,7 +2447,7 @@ namespace Moose
                 string sDisplayName = song.ToString();
                 sDisplayName = sDisplayName + " [" + sDuration + "]";
                 LibraryTreeNode node;
-                node = new LibraryTreeNode( sDisplayName , sID , song , 2 );
+                node = new LibraryTreeNode( sDisplayName , sID , song , iconMusic );
                 if ( sID.StartsWith( "error" ))
                 {
                     node = new LibraryTreeNode( sName , sID , song , 15 );
@@ -2999,7 +2999,7 @@ namespace Moose
                 }
                 string sDisplayName = song.ToString();
                 LibraryTreeNode node;
-                node = new LibraryTreeNode( sDisplayName , sID , song , 2 );
+                node = new LibraryTreeNode( sDisplayName , sID , song , iconMusic );
                 if ( sID.StartsWith( "error" ))
                 {
                     node = new LibraryTreeNode( sName , sID , song , 15 );
@@ -3598,7 +3598,7 @@ namespace Moose
                     sExtendedName = sExtendedName.Substring( 0 , 50 ) + "...";
                 int nIcon = 24;
                 if ( sIsAudio == "1" )
-                    nIcon = 2;
+                    nIcon = iconMusic;
                 LibraryTreeNode node = new LibraryTreeNode( sExtendedName , "cli_favourite_" + sID , favourites , nIcon );
                 if ( sID.StartsWith( "error" ) )
                 {
