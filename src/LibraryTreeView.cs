@@ -61,7 +61,7 @@ namespace Moose
                     return true;
                 }
                 Image image = null;
-                bool flag = true;
+                bool bDisposeImage = true;
                 if (nodeNode.ImageIndex == 0x65)
                 {
                     LibraryTreeControl.LibraryTreeNode node2 = (LibraryTreeControl.LibraryTreeNode) nodeNode;
@@ -74,11 +74,11 @@ namespace Moose
                         }
                         else
                         {
-                            GetImage image2 = new GetImage();
-                            libraryEntry.ThumbnailImage = image2.Get(libraryEntry.ImageURL, "", "");
+                            GetImage imageGetter = new GetImage();
+                            libraryEntry.ThumbnailImage = imageGetter.Get(libraryEntry.ImageURL, "", "");
                             image = libraryEntry.ThumbnailImage;
                         }
-                        flag = false;
+                        bDisposeImage = false;
                     }
                     if (image == null)
                     {
@@ -111,15 +111,15 @@ namespace Moose
                     height = base.ImageList.ImageSize.Height;
                 }
                 int x = (nodeNode.Bounds.Left - 3) - (width / 2);
-                int num3 = (nodeNode.Bounds.Top + nodeNode.Bounds.Bottom) / 2;
-                Rectangle rect = new Rectangle(x, num3, 0, 0);
+                int nCentreY = (nodeNode.Bounds.Top + nodeNode.Bounds.Bottom) / 2;
+                Rectangle rect = new Rectangle(x, nCentreY, 0, 0);
                 rect.Inflate(width / 2, height / 2);
                 if (image != null)
                 {
                     Graphics graphics = base.CreateGraphics();
                     GraphicsUtils.ApplyRenderQuality(graphics, GraphicsUtils.RenderQualityCA);
                     graphics.DrawImage(image, rect);
-                    if (flag)
+                    if (bDisposeImage)
                     {
                         image.Dispose();
                     }
@@ -150,14 +150,14 @@ namespace Moose
                 if ((base.ImageList != null) && ((e.Node.ImageIndex == 100) || (e.Node.ImageIndex == 0x65)))
                 {
                     LibraryTreeControl.LibraryTreeNode node;
-                    bool flag = true;
+                    bool bHasArtwork = true;
                     if (e.Node.ImageIndex == 0x65)
                     {
                         node = (LibraryTreeControl.LibraryTreeNode) e.Node;
                         Radio.RadioStation libraryEntry = (Radio.RadioStation) node.LibraryEntry;
                         if (((libraryEntry == null) || string.IsNullOrEmpty(libraryEntry.ImageURL)) || !libraryEntry.ImageURL.StartsWith("http"))
                         {
-                            flag = false;
+                            bHasArtwork = false;
                         }
                     }
                     else
@@ -166,10 +166,10 @@ namespace Moose
                         Library.Album libraryEntry = (Library.Album) node.LibraryEntry;
                         if (!libraryEntry.HasArtwork && ((libraryEntry.Artist == null) || string.IsNullOrEmpty(libraryEntry.Artist.Name)))
                         {
-                            flag = false;
+                            bHasArtwork = false;
                         }
                     }
-                    if (!flag)
+                    if (!bHasArtwork)
                     {
                         Image image = null;
                         int width = base.ItemHeight - 1;
@@ -188,8 +188,8 @@ namespace Moose
                         Rectangle bounds = e.Node.Bounds;
                         int x = (bounds.Left - 3) - (width / 2);
                         bounds = e.Node.Bounds;
-                        int num3 = (bounds.Top + e.Node.Bounds.Bottom) / 2;
-                        Rectangle rect = new Rectangle(x, num3, 0, 0);
+                        int nCentreY = (bounds.Top + e.Node.Bounds.Bottom) / 2;
+                        Rectangle rect = new Rectangle(x, nCentreY, 0, 0);
                         rect.Inflate(width / 2, height / 2);
                         if (image != null)
                         {
