@@ -2541,16 +2541,16 @@ namespace Moose
                     
                 case EnumCoverColourMode.Hue:
                     float fHue1 = ColHueMatch.GetHue(); 
-                    float fHue2 = fHue1 - 10;double nn1 = fHue1 + 10;
+                    float fHue2 = fHue1 - 10;double dHueHigh = fHue1 + 10;
                     
-                    if (nn1 < fHue2)
+                    if (dHueHigh < fHue2)
                     {
                         fHue2 = 0;
-                        nn1 = 360;
+                        dHueHigh = 360;
                     }
 
                     float fHueSample = album.AlbumArtworkColour.GetHue();
-                    bIncluded = (fHueSample >fHue2 && fHueSample < nn1);
+                    bIncluded = (fHueSample >fHue2 && fHueSample < dHueHigh);
                     break;
 
                 case EnumCoverColourMode.BrightnessMax:

@@ -437,8 +437,8 @@ namespace Moose
                     graphics.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
                     RectangleF rectf = new RectangleF(bounds.X, bounds.Y, bounds.Width, bounds.Height);
 
-                    int textInflation = (int)Math.Ceiling(radiusX / 10);
-                    if (textInflation > 2)
+                    int nFontSize = (int)Math.Ceiling(radiusX / 10);
+                    if (nFontSize > 2)
                     {
                         StringFormat stringFormat = new StringFormat();
                         stringFormat.Alignment = StringAlignment.Center;
@@ -448,7 +448,7 @@ namespace Moose
 
                         String sFontName = "Arial";
 
-                        Font font = LibraryCoverChooser.GetFont(sFontName, textInflation, fs);
+                        Font font = LibraryCoverChooser.GetFont(sFontName, nFontSize, fs);
 
                         string sText = GetTextToDisplay(sortMode);
                         RectangleF textRectangle = new RectangleF(bounds.X, bounds.Y + bounds.Height - 32, bounds.Width, 31);
@@ -457,10 +457,10 @@ namespace Moose
                         string sBlank = sText.Replace(' ', '-');
                         SizeF sz = graphics.MeasureString(sBlank, font, new SizeF(bounds.Width, bounds.Height), stringFormat);
 
-                        while (((sz.Height > 32) && (textInflation > 4)))
+                        while (((sz.Height > 32) && (nFontSize > 4)))
                         {
-                            textInflation--;
-                            font = LibraryCoverChooser.GetFont(sFontName, textInflation, fs);
+                            nFontSize--;
+                            font = LibraryCoverChooser.GetFont(sFontName, nFontSize, fs);
                             sz = graphics.MeasureString(sBlank, font, new SizeF(bounds.Width, bounds.Height), stringFormat);
                         }
                         graphics.DrawString(sText, font, Brushes.Black, textRectangle, stringFormat);
@@ -677,31 +677,31 @@ namespace Moose
 
                         string sText = GetTextToDisplay(sortMode);
 
-                        int textInflation = (int)(rectParticle.Width / 8);
+                        int nFontSize = (int)(rectParticle.Width / 8);
 
                         if (sText.Length > 40)
                         {
-                            textInflation--;
+                            nFontSize--;
                         }
                         if (sText.Length > 60)
                         {
-                            textInflation = textInflation - 2;
+                            nFontSize = nFontSize - 2;
                         }
                         if (sText.Length > 70)
                         {
-                            textInflation = textInflation - 1;
+                            nFontSize = nFontSize - 1;
                         }
                         if (sText.Length > 150)
                         {
-                            textInflation = textInflation - 2;
+                            nFontSize = nFontSize - 2;
                         }
                         if (sText.Length < 10)
                         {
-                            textInflation = textInflation + 1;
+                            nFontSize = nFontSize + 1;
                         }
 
 
-                        if (textInflation > 2)
+                        if (nFontSize > 2)
                         {
                             StringFormat stringFormat = new StringFormat();
                             stringFormat.Alignment = StringAlignment.Center;
@@ -711,7 +711,7 @@ namespace Moose
 
                             String sFontName = "MS Sans Serif";
 
-                            Font font = LibraryCoverChooser.GetFont(sFontName, textInflation, fs);
+                            Font font = LibraryCoverChooser.GetFont(sFontName, nFontSize, fs);
 
                             RectangleF textRectangle = new RectangleF(rectParticle.X, rectParticle.Y, rectParticle.Width, rectParticle.Height);
 
