@@ -531,7 +531,7 @@ namespace Moose
         public void DoRepopulate()
         {
             DestroyParticles();
-            CreateParticles(MaxCovers, true);
+            PrepareAlbumList(MaxCovers, true);
         }
 
 
@@ -2359,7 +2359,7 @@ namespace Moose
         #region Particle Creation
 
 
-        public void CreateParticles(int nRequired, bool bRepopulate)
+        public void PrepareAlbumList(int nRequired, bool bRepopulate)
         {
             Rectangle r = GetBackgroundRect();
             
