@@ -575,7 +575,7 @@ namespace Moose
                     imageListDrag.HideDragImage(false);
                     refreshControl = false;
                 }
-                imageListDrag.DragDrop();
+                imageListDrag.DragMove();
             }
         }
 

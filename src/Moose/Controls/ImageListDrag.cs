@@ -52,7 +52,7 @@ namespace Moose
         /// <summary>
         /// Moves the drag image to the cursor (call while the drag goes on, e.g. from GiveFeedback).
         /// </summary>
-        public void DragDrop()
+        public void DragMove()
         {
             if (m_bDragging)
             {
