@@ -348,15 +348,15 @@ namespace Moose
 
                 if (MooseForm.Options.GetAlbumHeight() <= 32)
                 {
-                    DrawItemTextSingleLine(g, (System.Windows.Forms.DrawItemEventArgs)e, textBrush, textRect, colText, album, sType);
+                    DrawItemTextSingleLine(g, e, textBrush, textRect, colText, album, sType);
                 }
                 else if (MooseForm.Options.GetAlbumHeight() < 50)
                 {
-                    DrawItemTextMultiLine(g, (System.Windows.Forms.DrawItemEventArgs)e, textBrush, textRect, colText, album, sType, true);
+                    DrawItemTextMultiLine(g, e, textBrush, textRect, colText, album, sType, true);
                 }
                 else
                 {
-                    DrawItemTextMultiLine(g, (System.Windows.Forms.DrawItemEventArgs)e, textBrush, textRect, colText, album, sType, false);
+                    DrawItemTextMultiLine(g, e, textBrush, textRect, colText, album, sType, false);
                 }
                 if (textBrush != null) textBrush.Dispose();
             }

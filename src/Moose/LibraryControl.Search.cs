@@ -750,7 +750,7 @@ namespace Moose
 
         public void populateArtistsBox(string sFilter)
         {
-            populateArtistsBox(sFilter, (ArrayList)m_lstSelectedGenres, null);
+            populateArtistsBox(sFilter, m_lstSelectedGenres, null);
         }
         public void populateArtistsBox(List<Library.Artist> lstArtists)
         {

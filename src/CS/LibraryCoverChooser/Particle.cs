@@ -677,7 +677,7 @@ namespace Moose
 
                         string sText = GetTextToDisplay(sortMode);
 
-                        int nFontSize = (int)(rectParticle.Width / 8);
+                        int nFontSize = rectParticle.Width / 8;
 
                         if (sText.Length > 40)
                         {

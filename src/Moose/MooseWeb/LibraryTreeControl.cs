@@ -1727,7 +1727,7 @@ namespace Moose
                     {
                         LibraryTreeNode treeNode = (LibraryTreeNode) node;
                         if ( treeNode.LibraryEntry != null )
-                            PlayLibraryItem.Invoke( treeNode.LibraryEntry , (QueueMode) mode );
+                            PlayLibraryItem.Invoke( treeNode.LibraryEntry , mode );
                     }
                 }
                 else
@@ -1756,7 +1756,7 @@ namespace Moose
                                 // top level radio or rrs item selected
                                 LibraryTreeNode alibTreeNode = (LibraryTreeNode) node;
                                 if ( alibTreeNode.LibraryEntry != null )
-                                    PlayLibraryItem.Invoke( alibTreeNode.LibraryEntry , (QueueMode) mode );
+                                    PlayLibraryItem.Invoke( alibTreeNode.LibraryEntry , mode );
                             }
                             else if ( nodeTrunk != null )
                             {
@@ -1775,10 +1775,10 @@ namespace Moose
                                     {
                                         treenode = (LibraryTreeNode) node.Parent;
                                         if ( treenode.LibraryEntry != null )
-                                            PlayLibraryItem.Invoke( treenode.LibraryEntry , (QueueMode) mode );
+                                            PlayLibraryItem.Invoke( treenode.LibraryEntry , mode );
                                     }
                                     else if ( treenode.LibraryEntry != null )
-                                        PlayLibraryItem.Invoke( treenode.LibraryEntry , (QueueMode) mode );
+                                        PlayLibraryItem.Invoke( treenode.LibraryEntry , mode );
                                 }
                             }
                         }
