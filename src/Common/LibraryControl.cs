@@ -935,15 +935,13 @@ namespace Moose
 
                     if (sTranslatedTarget != "")
                     {
-                        String sOut = sTranslatedTarget + s2;
-                        return sOut;
+                        return sTranslatedTarget + s2;
                     }
                 }
                 ShellLink.ShellShortcut sc = new ShellLink.ShellShortcut(s1);
                 if (sc.Path.Length > 0)
                 {
-                    String sOut = sc.Path + s2;
-                    return sOut;
+                    return sc.Path + s2;
                 }
             }
             return sInput;

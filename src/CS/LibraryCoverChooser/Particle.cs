@@ -364,9 +364,7 @@ namespace Moose
             double rWidth = Math.Ceiling(maxx - minx);
             double rHeight = Math.Ceiling(maxy - miny);
 
-            PointF retValue = new PointF((float)rWidth, (float)rHeight);
-
-            return retValue;
+            return new PointF((float)rWidth, (float)rHeight);
         }
 
         public void draw(Graphics graphics, Rectangle rectVisible, bool bHilighted, EnumCoverDisplayMode DisplayMode, bool bFrame, MooseOptions.SORT_MODE sortMode, bool bLayoutMode)
