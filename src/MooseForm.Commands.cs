@@ -233,9 +233,9 @@ namespace Moose
 
 						this.DisconnectTelnet(true);
 						m_sTelnetCommand = "";
-						if (m_timer3.Enabled)
+						if (m_timerCLIPoll.Enabled)
 						{
-							m_timer3.Stop();
+							m_timerCLIPoll.Stop();
 						}
 						if (m_frmToast != null)
 						{

@@ -384,9 +384,9 @@ namespace Moose
         protected void socket_closed_by_remote_side(easy_socket.tcp.Socket_Data sender, System.EventArgs e)
         {
             // connection closed
-            if (m_timer3.Enabled)
+            if (m_timerCLIPoll.Enabled)
             {
-                m_timer3.Stop();
+                m_timerCLIPoll.Stop();
             }
 
             if (m_sTelnetCommand == "login" || m_sLastDequeuedCommand.StartsWith("login "))
@@ -406,8 +406,8 @@ namespace Moose
         public void PostTelnetConnection()
         {
             MooseOptions.AddToLog("PostTelnetConnection");
-            m_timer3.Stop();
-            m_timer3.Interval = 1000;
+            m_timerCLIPoll.Stop();
+            m_timerCLIPoll.Interval = 1000;
 
             m_bConnectedToServer = true;
               
@@ -420,7 +420,7 @@ namespace Moose
                 }
             }
 
-            m_timer3.Start();
+            m_timerCLIPoll.Start();
         }
 
         protected void socket_connected_to_remote_host(easy_socket.tcp.Socket_Data sender, System.EventArgs e)

@@ -90,7 +90,7 @@ namespace Moose
         private bool m_bDoLogin = false;
         private bool m_bDontTryLoadingLibraryAgain = false;
         private bool m_bLoadingLibrary = false;
-        private bool m_bInTimer2 = false;
+        private bool m_bInConnectTimer = false;
         private bool m_bClosedOnStartup = false;
         private bool m_bToastCooking = false;
         private bool m_bAllowBindAddressPrefToBeAltered = false;
@@ -172,8 +172,8 @@ namespace Moose
         #region Windows Form Designer generated code
 
         private System.ComponentModel.IContainer components = null;
-        private System.Windows.Forms.Timer m_timer2;
-        private System.Timers.Timer m_timer3;
+        private System.Windows.Forms.Timer m_timerConnect;
+        private System.Timers.Timer m_timerCLIPoll;
         private System.Windows.Forms.SaveFileDialog exportFileDialog;
 
         protected override void Dispose(bool disposing)
@@ -188,22 +188,22 @@ namespace Moose
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
-            this.m_timer2 = new System.Windows.Forms.Timer(this.components);
-            this.m_timer3 = new System.Timers.Timer();
+            this.m_timerConnect = new System.Windows.Forms.Timer(this.components);
+            this.m_timerCLIPoll = new System.Timers.Timer();
             this.exportFileDialog = new System.Windows.Forms.SaveFileDialog();
-            ((System.ComponentModel.ISupportInitialize)(this.m_timer3)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.m_timerCLIPoll)).BeginInit();
             this.SuspendLayout();
             // 
-            // m_timer2
+            // m_timerConnect
             // 
-            this.m_timer2.Interval = 5000;
-            this.m_timer2.Tick += new System.EventHandler(this.m_timer2_Tick);
+            this.m_timerConnect.Interval = 5000;
+            this.m_timerConnect.Tick += new System.EventHandler(this.m_timerConnect_Tick);
             // 
-            // m_timer3
+            // m_timerCLIPoll
             // 
-            this.m_timer3.Interval = 1000;
-            this.m_timer3.SynchronizingObject = this;
-            this.m_timer3.Elapsed += new System.Timers.ElapsedEventHandler(this.m_timer3_Elapsed);
+            this.m_timerCLIPoll.Interval = 1000;
+            this.m_timerCLIPoll.SynchronizingObject = this;
+            this.m_timerCLIPoll.Elapsed += new System.Timers.ElapsedEventHandler(this.m_timerCLIPoll_Elapsed);
             // 
             // exportFileDialog
             // 
@@ -219,7 +219,7 @@ namespace Moose
             this.Text = "Moose";
             this.Closing += new System.ComponentModel.CancelEventHandler(this.MooseForm_Closing);
             this.Load += new System.EventHandler(this.MooseForm_Load);
-            ((System.ComponentModel.ISupportInitialize)(this.m_timer3)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.m_timerCLIPoll)).EndInit();
             this.ResumeLayout(false);
         }
 

@@ -275,9 +275,9 @@ namespace Moose
             base.OnLoad(e);
             this.Cursor = oldCursor;
 
-            m_timer2.Stop();
-            m_timer2.Interval = 1;
-            m_timer2.Start();
+            m_timerConnect.Stop();
+            m_timerConnect.Interval = 1;
+            m_timerConnect.Start();
 
             m_textBrush = new System.Drawing.SolidBrush(Color.Black);
             this.Text = "Library";

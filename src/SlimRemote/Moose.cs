@@ -73,11 +73,11 @@ public partial class MooseForm : MooseBaseForm {
         return false;
     }
 
-    private void m_timer2_Tick(object sender, EventArgs e) {
-        m_timer2.Stop();
+    private void m_timerConnect_Tick(object sender, EventArgs e) {
+        m_timerConnect.Stop();
 
-        if (!m_bInTimer2) {
-            m_bInTimer2 = true;
+        if (!m_bInConnectTimer) {
+            m_bInConnectTimer = true;
 
             if (!m_bClosedOnStartup) {
                 Close();
@@ -99,11 +99,11 @@ public partial class MooseForm : MooseBaseForm {
                 SetStatusText("");
             }
 
-            m_bInTimer2 = false;
+            m_bInConnectTimer = false;
         }
 
-        m_timer2.Interval = 5000;
-        m_timer2.Start();
+        m_timerConnect.Interval = 5000;
+        m_timerConnect.Start();
     }
 
     // tells us if configuration states we need to login
@@ -114,7 +114,7 @@ public partial class MooseForm : MooseBaseForm {
     /// <summary>
     /// NASTINESS - VERSION CHECK - No clean way around this unfortunately ...
     /// </summary>
-    private void m_timer3_Elapsed(object sender, System.Timers.ElapsedEventArgs e) {
+    private void m_timerCLIPoll_Elapsed(object sender, System.Timers.ElapsedEventArgs e) {
         try {
             if (m_frmOptions == null) {
                 MooseOptions.AddToLog("EXCEPTION: m_timer3_Elapsed NULL POINTER AVOIDED 1");
@@ -136,7 +136,7 @@ public partial class MooseForm : MooseBaseForm {
                 return;
             }
 
-            if (m_timer3 == null) {
+            if (m_timerCLIPoll == null) {
                 MooseOptions.AddToLog("EXCEPTION: m_timer3_Elapsed NULL POINTER AVOIDED 4");
                 return;
             }
@@ -147,7 +147,7 @@ public partial class MooseForm : MooseBaseForm {
                 return;
             }
 
-            m_timer3.Stop();
+            m_timerCLIPoll.Stop();
 
             if (m_frmOptions.m_bTelnet && m_frmOptions.m_bNowPlaying) {
                 if (m_bDoLogin) {
@@ -245,7 +245,7 @@ public partial class MooseForm : MooseBaseForm {
             MooseOptions.AddToLog("EXCEPTION: m_timer3_Elapsed - " + re.Message);
         }
 
-        m_timer3.Start();
+        m_timerCLIPoll.Start();
     }
 
     // on click handler for fwd button
