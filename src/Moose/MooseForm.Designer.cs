@@ -111,8 +111,8 @@ namespace Moose
 
         private Thread m_loadThread = null;
         private Thread m_optionsThread = null;
-        private Cursor m_oldCursor = null;
-        private Cursor m_oldCursor2 = null;
+        private Cursor m_cursorBeforeRescan = null;
+        private Cursor m_cursorBeforeLoad = null;
         private Scan m_ourScan = null;
         private ArtworkSupport m_ArtworkSupport = null;
         private int m_UndoCount = 0;

@@ -151,7 +151,7 @@ namespace Moose
         {
             m_frmOptions.Enabled = false;
 
-            m_oldCursor2 = this.Cursor;
+            m_cursorBeforeLoad = this.Cursor;
             this.Cursor = Cursors.WaitCursor;
             Application.DoEvents();
         }
@@ -176,10 +176,10 @@ namespace Moose
                 MooseOptions.AddToLog("EXCEPTION: LoadLibraryFromFile");
             }
 
-            if (m_oldCursor2 != null)
+            if (m_cursorBeforeLoad != null)
             {
-                this.Cursor = m_oldCursor2;
-                m_oldCursor2 = null;
+                this.Cursor = m_cursorBeforeLoad;
+                m_cursorBeforeLoad = null;
             }
 
             m_frmOptions.Enabled = true;
@@ -1030,7 +1030,7 @@ namespace Moose
 
         private void PreRescan()
         {
-            m_oldCursor = this.Cursor;
+            m_cursorBeforeRescan = this.Cursor;
             this.Cursor = Cursors.WaitCursor;
             m_frmOptions.Enabled = false;
 
@@ -1039,10 +1039,10 @@ namespace Moose
 
         private void PostRescan()
         {
-            if (m_oldCursor != null)
+            if (m_cursorBeforeRescan != null)
             {
-                this.Cursor = m_oldCursor;
-                m_oldCursor = null;
+                this.Cursor = m_cursorBeforeRescan;
+                m_cursorBeforeRescan = null;
             }
 
             m_frmOptions.Enabled = true;
