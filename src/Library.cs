@@ -497,7 +497,7 @@ namespace Moose
             }
 
             // the genre id most of the songs have; -1 when there is none
-            public int GetGenreIndex()
+            public int GetMainGenreID()
             {
                 Dictionary<int, int> dictCount = new Dictionary<int, int>();
                 int nBest = -1;

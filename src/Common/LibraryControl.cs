@@ -307,7 +307,7 @@ namespace Moose
             }
             else if (this.m_smAlbumSortMode == MooseOptions.SORT_MODE.GENRE && this.Library != null)
             {
-                int ig = album.GetGenreIndex();
+                int ig = album.GetMainGenreID();
                 string sGenre = Library.GetGenre(ig,MooseForm.Options.SimplifyGenres);
                 string sKey = sGenre + " " + album.Name.ToLower() + nCounter.ToString();
 

@@ -3241,7 +3241,7 @@ namespace Moose
                     }
                     else if (SortMode == MooseOptions.SORT_MODE.GENRE && Library != null)
                     {
-                        int nGenreID = album.GetGenreIndex();
+                        int nGenreID = album.GetMainGenreID();
                         string sGenre = Library.GetGenre(nGenreID, MooseForm.Options.SimplifyGenres);
                         
                         sGenre += " " + album.Name.ToLower() + count.ToString();

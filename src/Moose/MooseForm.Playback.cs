@@ -321,8 +321,8 @@ namespace Moose
         }
         #endregion
 
-        #region TrackStatRequestReply - Request the rating for track
-        public void TrackStatRequestReply(string sTrackID)
+        #region TrackStatRequestRating - Request the rating for track
+        public void TrackStatRequestRating(string sTrackID)
         {
             TelnetSend(m_frmOptions.GetPlayerAddress() + " trackstat getrating " + sTrackID + "\n");
         }

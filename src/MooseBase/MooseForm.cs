@@ -797,7 +797,7 @@ namespace Moose
 			if (changedTrack)
 			{
 				m_frmPlaying.PlayerInfo.PlayingRating = -1;
-				TrackStatRequestReply(PlayingTrackID);
+				TrackStatRequestRating(PlayingTrackID);
 			}
 		}
 

@@ -84,8 +84,8 @@ namespace Moose.Tests
             Assert.Equal(180f, song.Secs);
             Assert.Equal("Amber Lane feat. Rook", song.TrackArtist);
             Assert.Equal(new List<int> { 3, 4 }, album.GetGenres());
-            Assert.Equal(3, album.GetGenreIndex());
-            Assert.Equal("Folk/Acoustic", lib.GetGenre(album.GetGenreIndex(), false));
+            Assert.Equal(3, album.GetMainGenreID());
+            Assert.Equal("Folk/Acoustic", lib.GetGenre(album.GetMainGenreID(), false));
             Assert.Equal("Folk", lib.GetGenre(3, true));
             Assert.Equal(2, lib.ListGenres.Count);
             Assert.Equal("file:///music/playlists/Sunday.m3u", lib.ListPlaylists[0].URL);
@@ -134,7 +134,7 @@ namespace Moose.Tests
             Assert.Null(artist.FindAlbum("Other", "mp3"));
 
             Assert.Equal("", lib.GetGenre(99, false));               // never null
-            Assert.Equal("", lib.GetGenre(mp3.GetGenreIndex(), true)); // album without genres
+            Assert.Equal("", lib.GetGenre(mp3.GetMainGenreID(), true)); // album without genres
         }
 
         [Fact]

@@ -810,7 +810,7 @@ namespace Moose
             }
             else if (sortMode == MooseOptions.SORT_MODE.GENRE)
             {
-                int nGenreIndex = Album.GetGenreIndex();
+                int nGenreIndex = Album.GetMainGenreID();
                 string sGenreName = m_Parent.Library.GetGenre(nGenreIndex, MooseForm.Options.SimplifyGenres);
 
                 sDisplayText = sDisplayText + " (" + sGenreName + ")";
