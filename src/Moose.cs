@@ -418,14 +418,14 @@ namespace Moose
             string sLength = "";
 
             string[] words = m_regSpace.Split(sReply);
-            Regex replacerEqual = new Regex("(?<key>.+)%3A(?<value>.+)", RegexOptions.RightToLeft);
+            Regex regKeyValue = new Regex("(?<key>.+)%3A(?<value>.+)", RegexOptions.RightToLeft);
             Match m;
             bool bCompleted = false;
             foreach (string s in words)
             {
                 try
                 {
-                    m = replacerEqual.Match(s);
+                    m = regKeyValue.Match(s);
                     if (m.Success)
                     {
                         string sKey = m.Groups["key"].Value.ToLower();
@@ -684,29 +684,29 @@ namespace Moose
 
         public void PerformSubCommand(string sCmd)
         {
-            string sNewCmd = "";
-            string sCmd2 = sCmd;
+            string sTarget = "";
+            string sSubCommand = sCmd;
 
             string sPlayerMAC = m_frmOptions.GetPlayerAddress();
 
             if (sCmd.Contains(":"))
             {
                 int nColon = sCmd.LastIndexOf(':');
-                sNewCmd = sCmd.Substring(0, nColon);
-                sCmd2 = sCmd.Substring(nColon + 1);
+                sTarget = sCmd.Substring(0, nColon);
+                sSubCommand = sCmd.Substring(nColon + 1);
             }
 
-            if (sNewCmd == "PLAYER" || sNewCmd == "")
+            if (sTarget == "PLAYER" || sTarget == "")
             {
-                PerformSubCommand(m_frmOptions.GetPlayerAddress(), sCmd2);
+                PerformSubCommand(m_frmOptions.GetPlayerAddress(), sSubCommand);
             }
-            else if (sNewCmd == "SERVER")
+            else if (sTarget == "SERVER")
             {
-                PerformSubCommand("", sCmd2);
+                PerformSubCommand("", sSubCommand);
             }
-            else if (sNewCmd.Contains(":"))		// if we're passed a mac, just do it for that
+            else if (sTarget.Contains(":"))		// if we're passed a mac, just do it for that
             {
-                PerformSubCommand(sNewCmd, sCmd2);
+                PerformSubCommand(sTarget, sSubCommand);
             }
             else
             {
@@ -716,7 +716,7 @@ namespace Moose
                     string sPlayerName = pc.Name;
 
                     bool bDoCommand = false;
-                    switch (sNewCmd)
+                    switch (sTarget)
                     {
                         case "OTHER":
                             bDoCommand = (sMAC == m_frmOptions.GetPlayerAddress()) ? false : true;
@@ -725,13 +725,13 @@ namespace Moose
                             bDoCommand = true;
                             break;
                         default:
-                            bDoCommand = (sPlayerName == sNewCmd);
+                            bDoCommand = (sPlayerName == sTarget);
                             break;
                     }
 
                     if (bDoCommand)
                     {
-                        PerformSubCommand(sMAC, sCmd2);
+                        PerformSubCommand(sMAC, sSubCommand);
                     }
                 }
             }
@@ -795,21 +795,21 @@ namespace Moose
             string safeArtist = ClientEncode(sArtist);
             string safeAlbum = ClientEncode(sAlbum);
 
-            string sReply = "";
+            string sFilename = "";
 
             if (!string.IsNullOrEmpty(sPrefix))
             {
-                sReply = sPrefix + " - ";
+                sFilename = sPrefix + " - ";
             }
 
-            sReply = sReply + safeArtist + " - " + safeAlbum;
+            sFilename = sFilename + safeArtist + " - " + safeAlbum;
 
             if (!string.IsNullOrEmpty(sType))
             {
-                sReply += sType;
+                sFilename += sType;
             }
 
-            return sReply;
+            return sFilename;
         }
 
         #endregion		// GetSafeFilename

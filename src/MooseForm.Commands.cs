@@ -47,8 +47,8 @@ namespace Moose
 					{
 						if (player != null)
 						{
-							Regex regSpace = new Regex(",");
-							string[] aMac = regSpace.Split(sDecodedData);
+							Regex regComma = new Regex(",");
+							string[] aMac = regComma.Split(sDecodedData);
 
 							foreach (string sMac in aMac)
 							{
@@ -990,8 +990,8 @@ namespace Moose
 					}
 
 					// Create thumbnail
-					Bitmap i = new Bitmap(size.Width, size.Height);
-					Graphics graphics = Graphics.FromImage(i);
+					Bitmap thumbnail = new Bitmap(size.Width, size.Height);
+					Graphics graphics = Graphics.FromImage(thumbnail);
 					Rectangle rectangle = new Rectangle(0, 0, size.Width, size.Height);
 
 					GraphicsUtils.ApplyRenderQuality(graphics, 100);
@@ -1000,7 +1000,7 @@ namespace Moose
 
 					// Save it
 					sNewFilename += ".jpg";
-					i.Save(sNewFilename, System.Drawing.Imaging.ImageFormat.Jpeg);
+					thumbnail.Save(sNewFilename, System.Drawing.Imaging.ImageFormat.Jpeg);
 
 					MooseOptions.AddToLog("Saved: " + sNewFilename);
 
@@ -1011,7 +1011,7 @@ namespace Moose
 					else
 					{
 						cover.Dispose(); // Explicit dispose here
-						return i;
+						return thumbnail;
 					}
 					
 				}
@@ -1188,7 +1188,7 @@ namespace Moose
 			}
 		}
 
-		private void TelnetConnect(string sClientIP, int nPort)
+		private void TelnetConnect(string sServerIP, int nPort)
 		{
 			if (m_frmOptions.UseSlimConnector)
 			{
@@ -1196,7 +1196,7 @@ namespace Moose
 
 				if (m_connector == null)
 				{
-					m_connector = new SlimConnector<ServiceThread>(new ServiceThread(), sClientIP, nPort);
+					m_connector = new SlimConnector<ServiceThread>(new ServiceThread(), sServerIP, nPort);
 				}
 
 				if (m_sink == null)
@@ -1205,7 +1205,7 @@ namespace Moose
 				}
 
 				InitialiseTelnetQueue();
-				MooseOptions.AddToLog("Slimconnector: (" + sClientIP + ":" + nPort + ")");
+				MooseOptions.AddToLog("Slimconnector: (" + sServerIP + ":" + nPort + ")");
 				m_bDoLogin = true;
 
 				PostTelnetConnection();
@@ -1222,7 +1222,7 @@ namespace Moose
 
 				InitialiseTelnetQueue();
 
-				MooseOptions.AddToLog("CLI: (connect: " + sClientIP + ":" + nPort + ")");
+				MooseOptions.AddToLog("CLI: (connect: " + sServerIP + ":" + nPort + ")");
 				m_bDoLogin = true;
 
 				if (m_frmOptions.m_bTelnet || m_clt != null)
@@ -1236,7 +1236,7 @@ namespace Moose
 					{
 						MooseOptions.AddToLog("TelnetConnect: Reconnect");
 					}
-					m_clt.connect(sClientIP, nPort);
+					m_clt.connect(sServerIP, nPort);
 
 					if (m_clt.Connecting)
 					{

@@ -1014,15 +1014,15 @@ namespace Moose
 							} break;
 							case "model":
 							{
-								string sFirstChar = sValue[0].ToString().ToUpper();
-								sFirstChar += sValue.Substring(1);
-								if(sFirstChar == "Squeezebox2")
+								string sModel = sValue[0].ToString().ToUpper();
+								sModel += sValue.Substring(1);
+								if(sModel == "Squeezebox2")
 								{
 									client.Model = "Squeezebox";
 								}	
 								else
 								{
-									client.Model = sFirstChar;
+									client.Model = sModel;
 								}	
 							} break;
 							case "displaytype":

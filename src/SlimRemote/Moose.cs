@@ -53,10 +53,10 @@ public partial class MooseForm : MooseBaseForm {
     }
 
     public void socket_error(System.Exception e) {
-        string foo = e.Message;
-        SetStatusText(foo);
+        string sMessage = e.Message;
+        SetStatusText(sMessage);
 
-        System.Console.WriteLine("socket_error: " + foo);
+        System.Console.WriteLine("socket_error: " + sMessage);
 
         m_bConnectedToServer = false;
     }

@@ -113,14 +113,14 @@ namespace Moose.Util.Threading
         /// <param name="abort">stop the current process</param>
         protected void shutdown(bool abort)
         {
-            bool tmp;
+            bool bWasDisposed;
             lock (disposedLock_)
             {
-                tmp = disposed_;
+                bWasDisposed = disposed_;
                 disposed_ = true;
             }
 
-            if (!tmp)
+            if (!bWasDisposed)
             {
                 if (abort)
                 {
