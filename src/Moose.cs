@@ -176,9 +176,7 @@ namespace Moose
                 }
 
                 Entry entry = (Entry)obj;
-                int n = this.sName.CompareTo(entry.sName);
-
-                return n;
+                return this.sName.CompareTo(entry.sName);
             }
         }
 

@@ -1051,18 +1051,14 @@ namespace Moose
         {
             string sTempResult1 = System.Uri.EscapeDataString(sInput);
 
-            string sResult = System.Net.WebUtility.HtmlEncode(sTempResult1);
-
-            return sResult;
+            return System.Net.WebUtility.HtmlEncode(sTempResult1);
         }
 
         public static string ClientDecode(string sInput)
         {
             string sTempResult1 = System.Net.WebUtility.HtmlDecode(sInput);
 
-            string sResult = System.Uri.UnescapeDataString(sTempResult1);
-
-            return sResult;
+            return System.Uri.UnescapeDataString(sTempResult1);
         }
 
         public static string ClientDecode(string sInput , string sOldResult)
@@ -1078,8 +1074,7 @@ namespace Moose
 
         private string stringEncode(string sString)
         {
-            string sResult = EncodeAsUtf8String(sString);
-            return sResult;
+            return EncodeAsUtf8String(sString);
         }
         #endregion RFC 3986 encoding
 
@@ -1097,8 +1092,7 @@ namespace Moose
             }
 
             //convert the bytes from UTF-8
-            string sResult = System.Text.Encoding.UTF8.GetString(byteStr, 0, inputString.Length);
-            return sResult;
+            return System.Text.Encoding.UTF8.GetString(byteStr, 0, inputString.Length);
         }
 
         public static string _DecodeUtf8String(string inputString)

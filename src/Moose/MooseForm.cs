@@ -856,8 +856,7 @@ namespace Moose
 
                     if (sReplacementPath != "")
                     {
-                        string sOut = sReplacementPath + sTheRestPart;
-                        return sOut;
+                        return sReplacementPath + sTheRestPart;
                     }
 
                 }
@@ -866,8 +865,7 @@ namespace Moose
 
                 if( sc.Path.Length > 0)
                 {
-                    string sOut = sc.Path + sTheRestPart;
-                    return sOut;
+                    return sc.Path + sTheRestPart;
                 }
 
             }

@@ -389,8 +389,7 @@ namespace Moose
             {
                 try
                 {
-                    string sExt = MooseForm.GetTypeFromPath(m_sPlayingPathFile);
-                    return sExt;
+                    return MooseForm.GetTypeFromPath(m_sPlayingPathFile);
                 }
                 catch
                 {
@@ -577,8 +576,7 @@ namespace Moose
         
         public string GetSecondaryDisplayableText()
         {
-            string sData = NormaliseDisplayString(CurrentTitle);
-            return sData;
+            return NormaliseDisplayString(CurrentTitle);
         }
         
         public string GetTrackIndexDisplayableText()

@@ -29,9 +29,7 @@ public partial class MooseForm : MooseBaseForm {
             }
         }
 
-        sTmp = sTmp2;
-
-        return sTmp;
+        return sTmp2;
     }
 
     // the above decode for non filenames
