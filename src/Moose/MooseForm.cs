@@ -120,7 +120,7 @@ namespace Moose
             {
                 DateTime dtNow = DateTime.UtcNow;
 
-                long lElapsed = (long)(((TimeSpan)(dtNow - dtThen)).TotalSeconds);
+                long lElapsed = (long)((dtNow - dtThen).TotalSeconds);
                 string sTemp = "Moo Loading Took " + lElapsed.ToString() + "s";
                 SetStatusText(sTemp);
                 MooseOptions.AddToLog(sTemp);
