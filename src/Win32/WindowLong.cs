@@ -13,13 +13,13 @@ namespace Win32 {
 			GWL_HINSTANCE = -6,
 			GWL_WNDPROC = -4,
 
-			userData = -21,
-			exStyle = -20,
-			style = -16,
-			id = -12,
-			hwndParent = -8,
-			instance = -6,
-			wndProc = -4,
+			userData = GWL_USERDATA,
+			exStyle = GWL_EXSTYLE,
+			style = GWL_STYLE,
+			id = GWL_ID,
+			hwndParent = GWL_HWNDPARENT,
+			instance = GWL_HINSTANCE,
+			wndProc = GWL_WNDPROC,
 		}
 
 		public enum WindowExStyles : uint {
@@ -51,32 +51,32 @@ namespace Win32 {
 			WS_EX_NOACTIVATE = 0x08000000, //Windows 2000/XP: A top-level window created with this style does not become the foreground window when the user clicks it. The system does not bring this window to the foreground when the user minimizes or closes the foreground window. To activate the window, use the SetActiveWindow or SetForegroundWindow function.
 			//The window does not appear on the taskbar by default. To force the window to appear on the taskbar, use the WS_EX_APPWINDOW style.
 
-			left = 0x00000000,
-			ltrReading = 0x00000000,
-			rightScrollBar = 0x00000000,
-			dlgModalFrame = 0x00000001,
-			noParentNotify = 0x00000004,
-			topMost = 0x00000008,
-			acceptFiles = 0x00000010,
-			transparent = 0x00000020,
-			mdiChild = 0x00000040,
-			toolWindow = 0x00000080,
-			windowEdge = 0x00000100,
-			clientEdge = 0x00000200,
-			contextHelp = 0x00000400,
-			right = 0x00001000,
-			rtlReading = 0x00002000,
-			leftScrollBar = 0x00004000,
-			controlParent = 0x00010000,
-			staticEdge = 0x00020000,
-			appWindow = 0x00040000,
+			left = WS_EX_LEFT,
+			ltrReading = WS_EX_LTRREADING,
+			rightScrollBar = WS_EX_RIGHTSCROLLBAR,
+			dlgModalFrame = WS_EX_DLGMODALFRAME,
+			noParentNotify = WS_EX_NOPARENTNOTIFY,
+			topMost = WS_EX_TOPMOST,
+			acceptFiles = WS_EX_ACCEPTFILES,
+			transparent = WS_EX_TRANSPARENT,
+			mdiChild = WS_EX_MDICHILD,
+			toolWindow = WS_EX_TOOLWINDOW,
+			windowEdge = WS_EX_WINDOWEDGE,
+			clientEdge = WS_EX_CLIENTEDGE,
+			contextHelp = WS_EX_CONTEXTHELP,
+			right = WS_EX_RIGHT,
+			rtlReading = WS_EX_RTLREADING,
+			leftScrollBar = WS_EX_LEFTSCROLLBAR,
+			controlParent = WS_EX_CONTROLPARENT,
+			staticEdge = WS_EX_STATICEDGE,
+			appWindow = WS_EX_APPWINDOW,
 			overlappedWindow = WS_EX_OVERLAPPEDWINDOW,
 			paletteWindow = WS_EX_PALETTEWINDOW,
-			layered = 0x00080000,
-			noInheritLayout = 0x00100000, // Disable inheritance of mirroring by children
-			layoutRtl = 0x00400000, // Right to left mirroring
-			composited = 0x02000000,
-			noActivate = 0x08000000,
+			layered = WS_EX_LAYERED,
+			noInheritLayout = WS_EX_NOINHERITLAYOUT, // Disable inheritance of mirroring by children
+			layoutRtl = WS_EX_LAYOUTRTL, // Right to left mirroring
+			composited = WS_EX_COMPOSITED,
+			noActivate = WS_EX_NOACTIVATE,
 		}
 
 		public enum WindowStyles : uint {
