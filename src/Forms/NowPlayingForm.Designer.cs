@@ -270,7 +270,7 @@ partial class NowPlayingForm
 		this.labelMode.BackColor = System.Drawing.Color.Transparent;
 		this.labelMode.ColorBase = System.Drawing.Color.FromArgb((186), (209), (240));
 		this.labelMode.ColorBaseStroke = System.Drawing.Color.FromArgb((152), (187), (213));
-		this.labelMode.ColorOn = System.Drawing.Color.FromArgb((255), (214), (WM_NOTIFY));
+		this.labelMode.ColorOn = System.Drawing.Color.FromArgb((255), (214), (78));
 		this.labelMode.ColorOnStroke = System.Drawing.Color.FromArgb((196), (177), (118));
 		this.labelMode.ColorPress = System.Drawing.Color.FromArgb((255), (128), (0));
 		this.labelMode.ColorPressStroke = System.Drawing.Color.FromArgb((128), (64), (0));
@@ -298,7 +298,7 @@ System.Convert.ToByte(0));
 		this.labelMode.Size = new System.Drawing.Size(105, 33);
 		this.labelMode.SplitButton = RibbonMenuButton.e_splitbutton.No;
 		this.labelMode.SplitDistance = 30;
-		this.labelMode.TabIndex = APPCOMMAND_BASS_UP;
+		this.labelMode.TabIndex = 21;
 		this.labelMode.Text = "Mode";
 		this.labelMode.TextAlign = System.Drawing.ContentAlignment.BottomCenter;
 		this.labelMode.Title = "";
@@ -314,7 +314,7 @@ System.Convert.ToByte(0));
 		this.labelStrength.BackColor = System.Drawing.Color.Transparent;
 		this.labelStrength.ColorBase = System.Drawing.Color.FromArgb((186), (209), (240));
 		this.labelStrength.ColorBaseStroke = System.Drawing.Color.FromArgb((152), (187), (213));
-		this.labelStrength.ColorOn = System.Drawing.Color.FromArgb((255), (214), (WM_NOTIFY));
+		this.labelStrength.ColorOn = System.Drawing.Color.FromArgb((255), (214), (78));
 		this.labelStrength.ColorOnStroke = System.Drawing.Color.FromArgb((196), (177), (118));
 		this.labelStrength.ColorPress = System.Drawing.Color.FromArgb((255), (128), (0));
 		this.labelStrength.ColorPressStroke = System.Drawing.Color.FromArgb((128), (64), (0));
@@ -356,7 +356,7 @@ System.Convert.ToByte(0));
 		this.buttonLibrary2.BackColor = System.Drawing.Color.Transparent;
 		this.buttonLibrary2.ColorBase = System.Drawing.Color.FromArgb((186), (209), (240));
 		this.buttonLibrary2.ColorBaseStroke = System.Drawing.Color.FromArgb((152), (187), (213));
-		this.buttonLibrary2.ColorOn = System.Drawing.Color.FromArgb((255), (214), (WM_NOTIFY));
+		this.buttonLibrary2.ColorOn = System.Drawing.Color.FromArgb((255), (214), (78));
 		this.buttonLibrary2.ColorOnStroke = System.Drawing.Color.FromArgb((196), (177), (118));
 		this.buttonLibrary2.ColorPress = System.Drawing.Color.FromArgb((255), (128), (0));
 		this.buttonLibrary2.ColorPressStroke = System.Drawing.Color.FromArgb((128), (64), (0));
@@ -386,7 +386,7 @@ System.Convert.ToByte(0));
 		this.buttonLibrary2.ShowBase = RibbonMenuButton.e_showbase.Yes;
 		this.buttonLibrary2.Size = new System.Drawing.Size(101, 33);
 		this.buttonLibrary2.SplitButton = RibbonMenuButton.e_splitbutton.Yes;
-		this.buttonLibrary2.SplitDistance = APPCOMMAND_BASS_UP;
+		this.buttonLibrary2.SplitDistance = 21;
 		this.buttonLibrary2.TabIndex = 70;
 		this.buttonLibrary2.Text = "Library";
 		this.buttonLibrary2.TextAlign = System.Drawing.ContentAlignment.BottomLeft;
@@ -416,7 +416,7 @@ System.Convert.ToByte(0));
 		// menuOpenLibraryList
 		//
 		this.menuOpenLibraryList.Name = "menuOpenLibraryList";
-		this.menuOpenLibraryList.Size = new System.Drawing.Size(175, APPCOMMAND_TREBLE_DOWN);
+		this.menuOpenLibraryList.Size = new System.Drawing.Size(175, 22);
 		this.menuOpenLibraryList.Text = "Open Library";
 		this.menuOpenLibraryList.Click += new System.EventHandler(this.menuOpenLibraryList_Click);
 
@@ -424,7 +424,7 @@ System.Convert.ToByte(0));
 		// menuOpenLibraryCovers
 		//
 		this.menuOpenLibraryCovers.Name = "menuOpenLibraryCovers";
-		this.menuOpenLibraryCovers.Size = new System.Drawing.Size(175, APPCOMMAND_TREBLE_DOWN);
+		this.menuOpenLibraryCovers.Size = new System.Drawing.Size(175, 22);
 		this.menuOpenLibraryCovers.Text = "Open Cover Chooser";
 		this.menuOpenLibraryCovers.Click += new System.EventHandler(this.menuOpenLibraryCovers_Click);
 
@@ -432,7 +432,7 @@ System.Convert.ToByte(0));
 		// menuOpenLibraryTree
 		//
 		this.menuOpenLibraryTree.Name = "menuOpenLibraryTree";
-		this.menuOpenLibraryTree.Size = new System.Drawing.Size(175, APPCOMMAND_TREBLE_DOWN);
+		this.menuOpenLibraryTree.Size = new System.Drawing.Size(175, 22);
 		this.menuOpenLibraryTree.Text = "Open Tree";
 		this.menuOpenLibraryTree.Click += new System.EventHandler(this.menuOpenLibraryTree_Click);
 
@@ -448,7 +448,7 @@ System.Convert.ToByte(0));
 		this.menuLibrarySimilarAlbums.DropDownItems.AddRange(new
 System.Windows.Forms.ToolStripItem[] { this.dummyItemToolStripMenuItem });
 		this.menuLibrarySimilarAlbums.Name = "menuLibrarySimilarAlbums";
-		this.menuLibrarySimilarAlbums.Size = new System.Drawing.Size(175, APPCOMMAND_TREBLE_DOWN);
+		this.menuLibrarySimilarAlbums.Size = new System.Drawing.Size(175, 22);
 		this.menuLibrarySimilarAlbums.Text = "Similar Albums";
 		this.menuLibrarySimilarAlbums.DropDownClosed += new
 System.EventHandler(this.menuLibrarySimilarAlbums_DropDownClosed);
@@ -459,7 +459,7 @@ System.EventHandler(this.menuLibrarySimilarAlbums_DropDownOpening);
 		// dummyItemToolStripMenuItem
 		//
 		this.dummyItemToolStripMenuItem.Name = "dummyItemToolStripMenuItem";
-		this.dummyItemToolStripMenuItem.Size = new System.Drawing.Size(131, APPCOMMAND_TREBLE_DOWN);
+		this.dummyItemToolStripMenuItem.Size = new System.Drawing.Size(131, 22);
 		this.dummyItemToolStripMenuItem.Text = "dummy item";
 
 		//
@@ -501,7 +501,7 @@ System.EventHandler(this.menuLibrarySimilarAlbums_DropDownOpening);
 		this.buttonRepeat.BackColor = System.Drawing.Color.Transparent;
 		this.buttonRepeat.ColorBase = System.Drawing.Color.FromArgb((186), (209), (240));
 		this.buttonRepeat.ColorBaseStroke = System.Drawing.Color.FromArgb((152), (187), (213));
-		this.buttonRepeat.ColorOn = System.Drawing.Color.FromArgb((255), (214), (WM_NOTIFY));
+		this.buttonRepeat.ColorOn = System.Drawing.Color.FromArgb((255), (214), (78));
 		this.buttonRepeat.ColorOnStroke = System.Drawing.Color.FromArgb((196), (177), (118));
 		this.buttonRepeat.ColorPress = System.Drawing.Color.FromArgb((255), (128), (0));
 		this.buttonRepeat.ColorPressStroke = System.Drawing.Color.FromArgb((128), (64), (0));
@@ -560,7 +560,7 @@ System.Convert.ToByte(0));
 		// menuRepeatOff
 		//
 		this.menuRepeatOff.Name = "menuRepeatOff";
-		this.menuRepeatOff.Size = new System.Drawing.Size(155, APPCOMMAND_TREBLE_DOWN);
+		this.menuRepeatOff.Size = new System.Drawing.Size(155, 22);
 		this.menuRepeatOff.Text = "Off";
 		this.menuRepeatOff.Click += new System.EventHandler(this.menuRepeatOff_Click);
 
@@ -568,7 +568,7 @@ System.Convert.ToByte(0));
 		// menuRepeatSong
 		//
 		this.menuRepeatSong.Name = "menuRepeatSong";
-		this.menuRepeatSong.Size = new System.Drawing.Size(155, APPCOMMAND_TREBLE_DOWN);
+		this.menuRepeatSong.Size = new System.Drawing.Size(155, 22);
 		this.menuRepeatSong.Text = "Repeat Song";
 		this.menuRepeatSong.Click += new System.EventHandler(this.menuRepeatSong_Click);
 
@@ -576,7 +576,7 @@ System.Convert.ToByte(0));
 		// menuRepeatAll
 		//
 		this.menuRepeatAll.Name = "menuRepeatAll";
-		this.menuRepeatAll.Size = new System.Drawing.Size(155, APPCOMMAND_TREBLE_DOWN);
+		this.menuRepeatAll.Size = new System.Drawing.Size(155, 22);
 		this.menuRepeatAll.Text = "Repeat All Songs";
 		this.menuRepeatAll.Click += new System.EventHandler(this.menuRepeatAll_Click);
 
@@ -605,7 +605,7 @@ System.Convert.ToByte(0));
 		this.buttonShuffle.BackColor = System.Drawing.Color.Transparent;
 		this.buttonShuffle.ColorBase = System.Drawing.Color.FromArgb((186), (209), (240));
 		this.buttonShuffle.ColorBaseStroke = System.Drawing.Color.FromArgb((152), (187), (213));
-		this.buttonShuffle.ColorOn = System.Drawing.Color.FromArgb((255), (214), (WM_NOTIFY));
+		this.buttonShuffle.ColorOn = System.Drawing.Color.FromArgb((255), (214), (78));
 		this.buttonShuffle.ColorOnStroke = System.Drawing.Color.FromArgb((196), (177), (118));
 		this.buttonShuffle.ColorPress = System.Drawing.Color.FromArgb((255), (128), (0));
 		this.buttonShuffle.ColorPressStroke = System.Drawing.Color.FromArgb((128), (64), (0));
@@ -626,7 +626,7 @@ System.Convert.ToByte(0));
 		this.buttonShuffle.ImageScale = false;
 		this.buttonShuffle.IsPressed = false;
 		this.buttonShuffle.KeepPress = false;
-		this.buttonShuffle.Location = new System.Drawing.Point(m_nModeButtonMinWidth, 524);
+		this.buttonShuffle.Location = new System.Drawing.Point(120, 524);
 		this.buttonShuffle.Margin = new System.Windows.Forms.Padding(0);
 		this.buttonShuffle.MaxImageSize = new System.Drawing.Point(18, 17);
 		this.buttonShuffle.MenuPos = new System.Drawing.Point(0, 0);
@@ -663,7 +663,7 @@ System.Convert.ToByte(0));
 		// menuShuffleOff
 		//
 		this.menuShuffleOff.Name = "menuShuffleOff";
-		this.menuShuffleOff.Size = new System.Drawing.Size(145, APPCOMMAND_TREBLE_DOWN);
+		this.menuShuffleOff.Size = new System.Drawing.Size(145, 22);
 		this.menuShuffleOff.Text = "Off";
 		this.menuShuffleOff.Click += new System.EventHandler(this.menuShuffleOff_Click);
 
@@ -671,7 +671,7 @@ System.Convert.ToByte(0));
 		// menuShuffleSongs
 		//
 		this.menuShuffleSongs.Name = "menuShuffleSongs";
-		this.menuShuffleSongs.Size = new System.Drawing.Size(145, APPCOMMAND_TREBLE_DOWN);
+		this.menuShuffleSongs.Size = new System.Drawing.Size(145, 22);
 		this.menuShuffleSongs.Text = "Shuffle Songs";
 		this.menuShuffleSongs.Click += new System.EventHandler(this.menuShuffleSongs_Click);
 
@@ -679,7 +679,7 @@ System.Convert.ToByte(0));
 		// menuShuffleAlbums
 		//
 		this.menuShuffleAlbums.Name = "menuShuffleAlbums";
-		this.menuShuffleAlbums.Size = new System.Drawing.Size(145, APPCOMMAND_TREBLE_DOWN);
+		this.menuShuffleAlbums.Size = new System.Drawing.Size(145, 22);
 		this.menuShuffleAlbums.Text = "Shuffle Albums";
 		this.menuShuffleAlbums.Click += new System.EventHandler(this.menuShuffleAlbums_Click);
 
@@ -691,7 +691,7 @@ System.Convert.ToByte(0));
 		this.buttonVolUp.BackColor = System.Drawing.Color.Transparent;
 		this.buttonVolUp.ColorBase = System.Drawing.Color.FromArgb((186), (209), (240));
 		this.buttonVolUp.ColorBaseStroke = System.Drawing.Color.FromArgb((152), (187), (213));
-		this.buttonVolUp.ColorOn = System.Drawing.Color.FromArgb((255), (214), (WM_NOTIFY));
+		this.buttonVolUp.ColorOn = System.Drawing.Color.FromArgb((255), (214), (78));
 		this.buttonVolUp.ColorOnStroke = System.Drawing.Color.FromArgb((196), (177), (118));
 		this.buttonVolUp.ColorPress = System.Drawing.Color.FromArgb((255), (128), (0));
 		this.buttonVolUp.ColorPressStroke = System.Drawing.Color.FromArgb((128), (64), (0));
@@ -736,7 +736,7 @@ System.Convert.ToByte(0));
 		this.buttonVolDown.BackColor = System.Drawing.Color.Transparent;
 		this.buttonVolDown.ColorBase = System.Drawing.Color.FromArgb((186), (209), (240));
 		this.buttonVolDown.ColorBaseStroke = System.Drawing.Color.FromArgb((152), (187), (213));
-		this.buttonVolDown.ColorOn = System.Drawing.Color.FromArgb((255), (214), (WM_NOTIFY));
+		this.buttonVolDown.ColorOn = System.Drawing.Color.FromArgb((255), (214), (78));
 		this.buttonVolDown.ColorOnStroke = System.Drawing.Color.FromArgb((196), (177), (118));
 		this.buttonVolDown.ColorPress = System.Drawing.Color.FromArgb((255), (128), (0));
 		this.buttonVolDown.ColorPressStroke = System.Drawing.Color.FromArgb((128), (64), (0));
@@ -781,7 +781,7 @@ System.Convert.ToByte(0));
 		this.buttonPause3.Arrow = RibbonMenuButton.e_arrow.None;
 		this.buttonPause3.BackColor = System.Drawing.Color.Transparent;
 		this.buttonPause3.ColorBase = System.Drawing.Color.FromArgb((192), (255), (192));
-		this.buttonPause3.ColorBaseStroke = System.Drawing.Color.FromArgb(100, m_nMinSplitterDistanceFromBottomOfForm, 76, m_nMinSplitterDistanceFromBottomOfForm);
+		this.buttonPause3.ColorBaseStroke = System.Drawing.Color.FromArgb(100, 61, 76, 61);
 		this.buttonPause3.ColorOn = System.Drawing.Color.FromArgb((173), (255), (175));
 		this.buttonPause3.ColorOnStroke = System.Drawing.Color.FromArgb(100, 52, 76, 52);
 		this.buttonPause3.ColorPress = System.Drawing.Color.FromArgb((255), (128), (0));
@@ -823,7 +823,7 @@ System.Convert.ToByte(0));
 		this.buttonPlay3.Arrow = RibbonMenuButton.e_arrow.None;
 		this.buttonPlay3.BackColor = System.Drawing.Color.Transparent;
 		this.buttonPlay3.ColorBase = System.Drawing.Color.FromArgb((192), (255), (192));
-		this.buttonPlay3.ColorBaseStroke = System.Drawing.Color.FromArgb(100, m_nMinSplitterDistanceFromBottomOfForm, 76, m_nMinSplitterDistanceFromBottomOfForm);
+		this.buttonPlay3.ColorBaseStroke = System.Drawing.Color.FromArgb(100, 61, 76, 61);
 		this.buttonPlay3.ColorOn = System.Drawing.Color.FromArgb((173), (255), (175));
 		this.buttonPlay3.ColorOnStroke = System.Drawing.Color.FromArgb(100, 52, 76, 52);
 		this.buttonPlay3.ColorPress = System.Drawing.Color.FromArgb((255), (128), (0));
@@ -1029,7 +1029,7 @@ System.Convert.ToByte(0));
 		this.buttonPopcorn4.BackColor = System.Drawing.Color.Transparent;
 		this.buttonPopcorn4.ColorBase = System.Drawing.Color.FromArgb((186), (209), (240));
 		this.buttonPopcorn4.ColorBaseStroke = System.Drawing.Color.FromArgb((152), (187), (213));
-		this.buttonPopcorn4.ColorOn = System.Drawing.Color.FromArgb((255), (214), (WM_NOTIFY));
+		this.buttonPopcorn4.ColorOn = System.Drawing.Color.FromArgb((255), (214), (78));
 		this.buttonPopcorn4.ColorOnStroke = System.Drawing.Color.FromArgb((196), (177), (118));
 		this.buttonPopcorn4.ColorPress = System.Drawing.Color.FromArgb((255), (128), (0));
 		this.buttonPopcorn4.ColorPressStroke = System.Drawing.Color.FromArgb((128), (64), (0));
@@ -1059,7 +1059,7 @@ System.Convert.ToByte(0));
 		this.buttonPopcorn4.Size = new System.Drawing.Size(47, 33);
 		this.buttonPopcorn4.SplitButton = RibbonMenuButton.e_splitbutton.Yes;
 		this.buttonPopcorn4.SplitDistance = 47;
-		this.buttonPopcorn4.TabIndex = APPCOMMAND_TREBLE_UP;
+		this.buttonPopcorn4.TabIndex = 23;
 		this.buttonPopcorn4.TextAlign = System.Drawing.ContentAlignment.BottomLeft;
 		this.buttonPopcorn4.Title = "";
 		this.toolTip.SetToolTip(this.buttonPopcorn4, "Popcorn commands");
@@ -1082,7 +1082,7 @@ System.ComponentModel.CancelEventHandler(this.contextPopcorn_Opening);
 		// dummyToolStripMenuItem1
 		//
 		this.dummyToolStripMenuItem1.Name = "dummyToolStripMenuItem1";
-		this.dummyToolStripMenuItem1.Size = new System.Drawing.Size(116, APPCOMMAND_TREBLE_DOWN);
+		this.dummyToolStripMenuItem1.Size = new System.Drawing.Size(116, 22);
 		this.dummyToolStripMenuItem1.Text = "dummy";
 
 		//
@@ -1105,7 +1105,7 @@ System.Convert.ToByte(0));
 		// menuitemPictureSave
 		//
 		this.menuitemPictureSave.Name = "menuitemPictureSave";
-		this.menuitemPictureSave.Size = new System.Drawing.Size(125, APPCOMMAND_TREBLE_DOWN);
+		this.menuitemPictureSave.Size = new System.Drawing.Size(125, 22);
 		this.menuitemPictureSave.Text = "Save As...";
 		this.menuitemPictureSave.Click += new System.EventHandler(this.menuitemPictureSave_Click);
 
@@ -1115,7 +1115,7 @@ System.Convert.ToByte(0));
 		this.menuitemPictureInfo.DropDownItems.AddRange(new
 System.Windows.Forms.ToolStripItem[] { this.dummyToolStripMenuItem });
 		this.menuitemPictureInfo.Name = "menuitemPictureInfo";
-		this.menuitemPictureInfo.Size = new System.Drawing.Size(125, APPCOMMAND_TREBLE_DOWN);
+		this.menuitemPictureInfo.Size = new System.Drawing.Size(125, 22);
 		this.menuitemPictureInfo.Text = "Info";
 		this.menuitemPictureInfo.DropDownOpening += new
 System.EventHandler(this.menuitemPictureInfo_DropDownOpening);
@@ -1124,7 +1124,7 @@ System.EventHandler(this.menuitemPictureInfo_DropDownOpening);
 		// dummyToolStripMenuItem
 		//
 		this.dummyToolStripMenuItem.Name = "dummyToolStripMenuItem";
-		this.dummyToolStripMenuItem.Size = new System.Drawing.Size(108, APPCOMMAND_TREBLE_DOWN);
+		this.dummyToolStripMenuItem.Size = new System.Drawing.Size(108, 22);
 		this.dummyToolStripMenuItem.Text = "dummy";
 
 		//
@@ -1137,7 +1137,7 @@ System.EventHandler(this.menuitemPictureInfo_DropDownOpening);
 		// menuitemPictureRefresh
 		//
 		this.menuitemPictureRefresh.Name = "menuitemPictureRefresh";
-		this.menuitemPictureRefresh.Size = new System.Drawing.Size(125, APPCOMMAND_TREBLE_DOWN);
+		this.menuitemPictureRefresh.Size = new System.Drawing.Size(125, 22);
 		this.menuitemPictureRefresh.Text = "Refresh";
 		this.menuitemPictureRefresh.Click += new System.EventHandler(this.menuitemPictureRefresh_Click);
 
@@ -1181,7 +1181,7 @@ System.Convert.ToByte(0));
 		this.menuStrip.Name = "menuStrip";
 		this.menuStrip.Padding = new System.Windows.Forms.Padding(0, 0, 133, 0);
 		this.menuStrip.RenderMode = System.Windows.Forms.ToolStripRenderMode.Professional;
-		this.menuStrip.Size = new System.Drawing.Size(992, APPCOMMAND_BASS_BOOST);
+		this.menuStrip.Size = new System.Drawing.Size(992, 20);
 		this.menuStrip.TabIndex = 0;
 		this.menuStrip.Text = "menu";
 		this.menuStrip.MenuDeactivate += new System.EventHandler(this.menuStrip_MenuDeactivate);
@@ -1191,7 +1191,7 @@ System.Convert.ToByte(0));
 		// playerToolStripMenuItem
 		//
 		this.playerToolStripMenuItem.Name = "playerToolStripMenuItem";
-		this.playerToolStripMenuItem.Size = new System.Drawing.Size(58, APPCOMMAND_BASS_BOOST);
+		this.playerToolStripMenuItem.Size = new System.Drawing.Size(58, 20);
 		this.playerToolStripMenuItem.Text = "Playe&r";
 
 		//
@@ -1225,7 +1225,7 @@ System.Windows.Forms.ToolStripItem[]
 															   this.menuUndo
 														   });
 		this.editToolStripMenuItem.Name = "editToolStripMenuItem";
-		this.editToolStripMenuItem.Size = new System.Drawing.Size(63, APPCOMMAND_BASS_BOOST);
+		this.editToolStripMenuItem.Size = new System.Drawing.Size(63, 20);
 		this.editToolStripMenuItem.Text = "&Playlist";
 		this.editToolStripMenuItem.Click += new System.EventHandler(this.editToolStripMenuItem_Click);
 
@@ -1235,7 +1235,7 @@ System.Windows.Forms.ToolStripItem[]
 		this.menuRefresh.Name = "menuRefresh";
 		this.menuRefresh.ShortcutKeyDisplayString = "F5";
 		this.menuRefresh.ShortcutKeys = System.Windows.Forms.Keys.F5;
-		this.menuRefresh.Size = new System.Drawing.Size(252, APPCOMMAND_TREBLE_DOWN);
+		this.menuRefresh.Size = new System.Drawing.Size(252, 22);
 		this.menuRefresh.Text = "&Refresh";
 		this.menuRefresh.ToolTipText = "Re-request and refresh the currently displayed playlist";
 		this.menuRefresh.Click += new System.EventHandler(this.menuRefresh_Click);
@@ -1250,7 +1250,7 @@ System.Windows.Forms.ToolStripItem[]
 		// menuLoadPlaylist
 		//
 		this.menuLoadPlaylist.Name = "menuLoadPlaylist";
-		this.menuLoadPlaylist.Size = new System.Drawing.Size(252, APPCOMMAND_TREBLE_DOWN);
+		this.menuLoadPlaylist.Size = new System.Drawing.Size(252, 22);
 		this.menuLoadPlaylist.Text = "&Load...";
 		this.menuLoadPlaylist.ToolTipText = "Load a new playlist";
 		this.menuLoadPlaylist.Click += new System.EventHandler(this.menuLoadPlaylist_Click);
@@ -1259,7 +1259,7 @@ System.Windows.Forms.ToolStripItem[]
 		// menuSavePlaylist
 		//
 		this.menuSavePlaylist.Name = "menuSavePlaylist";
-		this.menuSavePlaylist.Size = new System.Drawing.Size(252, APPCOMMAND_TREBLE_DOWN);
+		this.menuSavePlaylist.Size = new System.Drawing.Size(252, 22);
 		this.menuSavePlaylist.Text = "&Save...";
 		this.menuSavePlaylist.ToolTipText = "Save the current playlist";
 		this.menuSavePlaylist.Click += new System.EventHandler(this.menuSavePlaylist_Click);
@@ -1276,7 +1276,7 @@ System.Windows.Forms.ToolStripItem[]
 		this.menuRemoveAll.Name = "menuRemoveAll";
 		this.menuRemoveAll.ShortcutKeys = ((((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.Space)
 | System.Windows.Forms.Keys.Back) | System.Windows.Forms.Keys.MButton) | System.Windows.Forms.Keys.RButton);
-		this.menuRemoveAll.Size = new System.Drawing.Size(252, APPCOMMAND_TREBLE_DOWN);
+		this.menuRemoveAll.Size = new System.Drawing.Size(252, 22);
 		this.menuRemoveAll.Text = "Remove A&ll";
 		this.menuRemoveAll.ToolTipText = "Remove all songs from the current playlist";
 		this.menuRemoveAll.Click += new System.EventHandler(this.menuRemoveAll_Click);
@@ -1286,7 +1286,7 @@ System.Windows.Forms.ToolStripItem[]
 		//
 		this.menuRemoveSelected.Name = "menuRemoveSelected";
 		this.menuRemoveSelected.ShortcutKeys = System.Windows.Forms.Keys.Delete;
-		this.menuRemoveSelected.Size = new System.Drawing.Size(252, APPCOMMAND_TREBLE_DOWN);
+		this.menuRemoveSelected.Size = new System.Drawing.Size(252, 22);
 		this.menuRemoveSelected.Text = "Remove Selecte&d Songs";
 		this.menuRemoveSelected.ToolTipText = "Remove the selected song or songs from the current playlist";
 		this.menuRemoveSelected.Click += new System.EventHandler(this.menuRemoveSelected_Click);
@@ -1295,7 +1295,7 @@ System.Windows.Forms.ToolStripItem[]
 		// removeSelectedAlbumToolStripMenuItem
 		//
 		this.removeSelectedAlbumToolStripMenuItem.Name = "removeSelectedAlbumToolStripMenuItem";
-		this.removeSelectedAlbumToolStripMenuItem.Size = new System.Drawing.Size(252, APPCOMMAND_TREBLE_DOWN);
+		this.removeSelectedAlbumToolStripMenuItem.Size = new System.Drawing.Size(252, 22);
 		this.removeSelectedAlbumToolStripMenuItem.Text = "Remove Selected Albums";
 		this.removeSelectedAlbumToolStripMenuItem.Click += new System.EventHandler(this.contextRemoveSelectedAlbum_Click);
 
@@ -1303,7 +1303,7 @@ System.Windows.Forms.ToolStripItem[]
 		// removeSelectedArtistsToolStripMenuItem
 		//
 		this.removeSelectedArtistsToolStripMenuItem.Name = "removeSelectedArtistsToolStripMenuItem";
-		this.removeSelectedArtistsToolStripMenuItem.Size = new System.Drawing.Size(252, APPCOMMAND_TREBLE_DOWN);
+		this.removeSelectedArtistsToolStripMenuItem.Size = new System.Drawing.Size(252, 22);
 		this.removeSelectedArtistsToolStripMenuItem.Text = "Remove Selected Artists";
 		this.removeSelectedArtistsToolStripMenuItem.Click += new System.EventHandler(this.contextRemoveSelectedArtists_Click);
 
@@ -1317,7 +1317,7 @@ System.Windows.Forms.ToolStripItem[]
 		// menuRemoveAllExcept
 		//
 		this.menuRemoveAllExcept.Name = "menuRemoveAllExcept";
-		this.menuRemoveAllExcept.Size = new System.Drawing.Size(252, APPCOMMAND_TREBLE_DOWN);
+		this.menuRemoveAllExcept.Size = new System.Drawing.Size(252, 22);
 		this.menuRemoveAllExcept.Text = "Remove All &Except Selected";
 		this.menuRemoveAllExcept.ToolTipText = "Remove all songs except the selected ones from the current playlist";
 		this.menuRemoveAllExcept.Click += new System.EventHandler(this.menuRemoveAllExcept_Click);
@@ -1326,7 +1326,7 @@ System.Windows.Forms.ToolStripItem[]
 		// menuRemoveAllBefore
 		//
 		this.menuRemoveAllBefore.Name = "menuRemoveAllBefore";
-		this.menuRemoveAllBefore.Size = new System.Drawing.Size(252, APPCOMMAND_TREBLE_DOWN);
+		this.menuRemoveAllBefore.Size = new System.Drawing.Size(252, 22);
 		this.menuRemoveAllBefore.Text = "Remove All &Before Selected";
 		this.menuRemoveAllBefore.ToolTipText = "Remove all songs before the first selected song in the current playlist";
 		this.menuRemoveAllBefore.Click += new System.EventHandler(this.menuRemoveAllBefore_Click);
@@ -1335,7 +1335,7 @@ System.Windows.Forms.ToolStripItem[]
 		// menuRemoveAllAfter
 		//
 		this.menuRemoveAllAfter.Name = "menuRemoveAllAfter";
-		this.menuRemoveAllAfter.Size = new System.Drawing.Size(252, APPCOMMAND_TREBLE_DOWN);
+		this.menuRemoveAllAfter.Size = new System.Drawing.Size(252, 22);
 		this.menuRemoveAllAfter.Text = "Remove All A&fter Selected";
 		this.menuRemoveAllAfter.ToolTipText = "Remove all songs after the last selected song in the current playlist";
 		this.menuRemoveAllAfter.Click += new System.EventHandler(this.menuRemoveAllAfter_Click);
@@ -1350,7 +1350,7 @@ System.Windows.Forms.ToolStripItem[]
 		// menuRemoveAllLossy
 		//
 		this.menuRemoveAllLossy.Name = "menuRemoveAllLossy";
-		this.menuRemoveAllLossy.Size = new System.Drawing.Size(252, APPCOMMAND_TREBLE_DOWN);
+		this.menuRemoveAllLossy.Size = new System.Drawing.Size(252, 22);
 		this.menuRemoveAllLossy.Text = "Remove All non-Flacs";
 		this.menuRemoveAllLossy.Click += new System.EventHandler(this.menuRemoveAllLossy_Click);
 
@@ -1358,7 +1358,7 @@ System.Windows.Forms.ToolStripItem[]
 		// menuRemoveAllLossless
 		//
 		this.menuRemoveAllLossless.Name = "menuRemoveAllLossless";
-		this.menuRemoveAllLossless.Size = new System.Drawing.Size(252, APPCOMMAND_TREBLE_DOWN);
+		this.menuRemoveAllLossless.Size = new System.Drawing.Size(252, 22);
 		this.menuRemoveAllLossless.Text = "Remove All Flacs and Wavs";
 		this.menuRemoveAllLossless.Click += new System.EventHandler(this.menuRemoveAllLossless_Click);
 
@@ -1366,7 +1366,7 @@ System.Windows.Forms.ToolStripItem[]
 		// menuRemoveAllDuplicates
 		//
 		this.menuRemoveAllDuplicates.Name = "menuRemoveAllDuplicates";
-		this.menuRemoveAllDuplicates.Size = new System.Drawing.Size(252, APPCOMMAND_TREBLE_DOWN);
+		this.menuRemoveAllDuplicates.Size = new System.Drawing.Size(252, 22);
 		this.menuRemoveAllDuplicates.Text = "Remove All Duplicates";
 		this.menuRemoveAllDuplicates.Click += new System.EventHandler(this.menuRemoveAllDuplicates_Click);
 
@@ -1381,7 +1381,7 @@ System.Windows.Forms.ToolStripItem[]
 		//
 		this.menuSelectAll.Name = "menuSelectAll";
 		this.menuSelectAll.ShortcutKeys = (((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.A)));
-		this.menuSelectAll.Size = new System.Drawing.Size(252, APPCOMMAND_TREBLE_DOWN);
+		this.menuSelectAll.Size = new System.Drawing.Size(252, 22);
 		this.menuSelectAll.Text = "Select &All";
 		this.menuSelectAll.Click += new System.EventHandler(this.menuSelectAll_Click);
 
@@ -1389,7 +1389,7 @@ System.Windows.Forms.ToolStripItem[]
 		// menuInvertSelection
 		//
 		this.menuInvertSelection.Name = "menuInvertSelection";
-		this.menuInvertSelection.Size = new System.Drawing.Size(252, APPCOMMAND_TREBLE_DOWN);
+		this.menuInvertSelection.Size = new System.Drawing.Size(252, 22);
 		this.menuInvertSelection.Text = "&Invert Selection";
 		this.menuInvertSelection.Click += new System.EventHandler(this.menuInvertSelection_Click);
 
@@ -1397,7 +1397,7 @@ System.Windows.Forms.ToolStripItem[]
 		// menuClearSelection
 		//
 		this.menuClearSelection.Name = "menuClearSelection";
-		this.menuClearSelection.Size = new System.Drawing.Size(252, APPCOMMAND_TREBLE_DOWN);
+		this.menuClearSelection.Size = new System.Drawing.Size(252, 22);
 		this.menuClearSelection.Text = "&Clear Selection";
 		this.menuClearSelection.Click += new System.EventHandler(this.menuClearSelection_Click);
 
@@ -1412,7 +1412,7 @@ System.Windows.Forms.ToolStripItem[]
 		//
 		this.menuUndo.Name = "menuUndo";
 		this.menuUndo.ShortcutKeys = (((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.Z)));
-		this.menuUndo.Size = new System.Drawing.Size(252, APPCOMMAND_TREBLE_DOWN);
+		this.menuUndo.Size = new System.Drawing.Size(252, 22);
 		this.menuUndo.Text = "&Undo";
 		this.menuUndo.Click += new System.EventHandler(this.menuUndo_Click);
 
@@ -1434,14 +1434,14 @@ System.Windows.Forms.ToolStripItem[]
 																  this.menuPower
 															  });
 		this.controlToolStripMenuItem.Name = "controlToolStripMenuItem";
-		this.controlToolStripMenuItem.Size = new System.Drawing.Size(65, APPCOMMAND_BASS_BOOST);
+		this.controlToolStripMenuItem.Size = new System.Drawing.Size(65, 20);
 		this.controlToolStripMenuItem.Text = "&Control";
 
 		//
 		// menuPlay
 		//
 		this.menuPlay.Name = "menuPlay";
-		this.menuPlay.Size = new System.Drawing.Size(165, APPCOMMAND_TREBLE_DOWN);
+		this.menuPlay.Size = new System.Drawing.Size(165, 22);
 		this.menuPlay.Text = "&Play / Pause";
 		this.menuPlay.Click += new System.EventHandler(this.buttonRemotePlay_Click);
 
@@ -1449,7 +1449,7 @@ System.Windows.Forms.ToolStripItem[]
 		// menuNextTrack
 		//
 		this.menuNextTrack.Name = "menuNextTrack";
-		this.menuNextTrack.Size = new System.Drawing.Size(165, APPCOMMAND_TREBLE_DOWN);
+		this.menuNextTrack.Size = new System.Drawing.Size(165, 22);
 		this.menuNextTrack.Text = "&Next Track";
 		this.menuNextTrack.Click += new System.EventHandler(this.buttonRemoteNext_Click);
 
@@ -1457,7 +1457,7 @@ System.Windows.Forms.ToolStripItem[]
 		// menuPreviousTrack
 		//
 		this.menuPreviousTrack.Name = "menuPreviousTrack";
-		this.menuPreviousTrack.Size = new System.Drawing.Size(165, APPCOMMAND_TREBLE_DOWN);
+		this.menuPreviousTrack.Size = new System.Drawing.Size(165, 22);
 		this.menuPreviousTrack.Text = "Pre&vious Track";
 		this.menuPreviousTrack.Click += new System.EventHandler(this.buttonRemotePrevious_Click);
 
@@ -1465,7 +1465,7 @@ System.Windows.Forms.ToolStripItem[]
 		// menuStop
 		//
 		this.menuStop.Name = "menuStop";
-		this.menuStop.Size = new System.Drawing.Size(165, APPCOMMAND_TREBLE_DOWN);
+		this.menuStop.Size = new System.Drawing.Size(165, 22);
 		this.menuStop.Text = "Stop";
 		this.menuStop.Click += new System.EventHandler(this.buttonRemoteStop_Click);
 
@@ -1486,7 +1486,7 @@ System.Windows.Forms.ToolStripItem[]
 													   this.menuRandomYear
 												  });
 		this.menuRandomMix.Name = "menuRandomMix";
-		this.menuRandomMix.Size = new System.Drawing.Size(165, APPCOMMAND_TREBLE_DOWN);
+		this.menuRandomMix.Size = new System.Drawing.Size(165, 22);
 		this.menuRandomMix.Text = "&RandomMix";
 		this.menuRandomMix.Click += new System.EventHandler(this.menuRandomMix_Click);
 
@@ -1494,7 +1494,7 @@ System.Windows.Forms.ToolStripItem[]
 		// menuRandomSong
 		//
 		this.menuRandomSong.Name = "menuRandomSong";
-		this.menuRandomSong.Size = new System.Drawing.Size(112, APPCOMMAND_TREBLE_DOWN);
+		this.menuRandomSong.Size = new System.Drawing.Size(112, 22);
 		this.menuRandomSong.Text = "&Song";
 		this.menuRandomSong.Click += new System.EventHandler(this.menuRandomSong_Click);
 
@@ -1502,7 +1502,7 @@ System.Windows.Forms.ToolStripItem[]
 		// menuRandomAlbum
 		//
 		this.menuRandomAlbum.Name = "menuRandomAlbum";
-		this.menuRandomAlbum.Size = new System.Drawing.Size(112, APPCOMMAND_TREBLE_DOWN);
+		this.menuRandomAlbum.Size = new System.Drawing.Size(112, 22);
 		this.menuRandomAlbum.Text = "&Album";
 		this.menuRandomAlbum.Click += new System.EventHandler(this.menuRandomAlbum_Click);
 
@@ -1510,7 +1510,7 @@ System.Windows.Forms.ToolStripItem[]
 		// menuRandomArtist
 		//
 		this.menuRandomArtist.Name = "menuRandomArtist";
-		this.menuRandomArtist.Size = new System.Drawing.Size(112, APPCOMMAND_TREBLE_DOWN);
+		this.menuRandomArtist.Size = new System.Drawing.Size(112, 22);
 		this.menuRandomArtist.Text = "A&rtist";
 		this.menuRandomArtist.Click += new System.EventHandler(this.menuRandomArtist_Click);
 
@@ -1518,7 +1518,7 @@ System.Windows.Forms.ToolStripItem[]
 		// menuRandomYear
 		//
 		this.menuRandomYear.Name = "menuRandomYear";
-		this.menuRandomYear.Size = new System.Drawing.Size(112, APPCOMMAND_TREBLE_DOWN);
+		this.menuRandomYear.Size = new System.Drawing.Size(112, 22);
 		this.menuRandomYear.Text = "&Year";
 		this.menuRandomYear.Click += new System.EventHandler(this.menuRandomYear_Click);
 
@@ -1534,14 +1534,14 @@ System.Windows.Forms.ToolStripItem[]
 		this.tuneinURLToolStripMenuItem.DropDownItems.AddRange(new
 System.Windows.Forms.ToolStripItem[] { this.toolStripTextBoxTuneInURL });
 		this.tuneinURLToolStripMenuItem.Name = "tuneinURLToolStripMenuItem";
-		this.tuneinURLToolStripMenuItem.Size = new System.Drawing.Size(165, APPCOMMAND_TREBLE_DOWN);
+		this.tuneinURLToolStripMenuItem.Size = new System.Drawing.Size(165, 22);
 		this.tuneinURLToolStripMenuItem.Text = "Tune In URL";
 
 		//
 		// toolStripTextBoxTuneInURL
 		//
 		this.toolStripTextBoxTuneInURL.Name = "toolStripTextBoxTuneInURL";
-		this.toolStripTextBoxTuneInURL.Size = new System.Drawing.Size(300, APPCOMMAND_TREBLE_UP);
+		this.toolStripTextBoxTuneInURL.Size = new System.Drawing.Size(300, 23);
 		this.toolStripTextBoxTuneInURL.ToolTipText = "Type the URL of the radio stream you want to listen to";
 		this.toolStripTextBoxTuneInURL.KeyUp += new
 System.Windows.Forms.KeyEventHandler(this.toolStripTextBoxTuneInURL_KeyUp);
@@ -1556,7 +1556,7 @@ System.Windows.Forms.KeyEventHandler(this.toolStripTextBoxTuneInURL_KeyUp);
 		// menuPower
 		//
 		this.menuPower.Name = "menuPower";
-		this.menuPower.Size = new System.Drawing.Size(165, APPCOMMAND_TREBLE_DOWN);
+		this.menuPower.Size = new System.Drawing.Size(165, 22);
 		this.menuPower.Text = "Power";
 		this.menuPower.Click += new System.EventHandler(this.buttonRemotePower_Click);
 
@@ -1586,14 +1586,14 @@ System.Windows.Forms.ToolStripItem[]
 															   this.menuOptions
 														   });
 		this.fileToolStripMenuItem.Name = "fileToolStripMenuItem";
-		this.fileToolStripMenuItem.Size = new System.Drawing.Size(52, APPCOMMAND_BASS_BOOST);
+		this.fileToolStripMenuItem.Size = new System.Drawing.Size(52, 20);
 		this.fileToolStripMenuItem.Text = "&Tools";
 
 		//
 		// menuLibrary
 		//
 		this.menuLibrary.Name = "menuLibrary";
-		this.menuLibrary.Size = new System.Drawing.Size(234, APPCOMMAND_TREBLE_DOWN);
+		this.menuLibrary.Size = new System.Drawing.Size(234, 22);
 		this.menuLibrary.Text = "Open &Library";
 		this.menuLibrary.ToolTipText = "Open the moose library window to select songs to play. If the currently playing song can be found in your library, it will be selected";
 		this.menuLibrary.Click += new System.EventHandler(this.menuLibrary_Click);
@@ -1602,7 +1602,7 @@ System.Windows.Forms.ToolStripItem[]
 		// menuOpenTree
 		//
 		this.menuOpenTree.Name = "menuOpenTree";
-		this.menuOpenTree.Size = new System.Drawing.Size(234, APPCOMMAND_TREBLE_DOWN);
+		this.menuOpenTree.Size = new System.Drawing.Size(234, 22);
 		this.menuOpenTree.Text = "Open Library T&ree";
 		this.menuOpenTree.ToolTipText = "Opens the Library Tree window";
 		this.menuOpenTree.Click += new System.EventHandler(this.menuOpenTree_Click);
@@ -1611,7 +1611,7 @@ System.Windows.Forms.ToolStripItem[]
 		// openCoverChooserToolStripMenuItem
 		//
 		this.openCoverChooserToolStripMenuItem.Name = "openCoverChooserToolStripMenuItem";
-		this.openCoverChooserToolStripMenuItem.Size = new System.Drawing.Size(234, APPCOMMAND_TREBLE_DOWN);
+		this.openCoverChooserToolStripMenuItem.Size = new System.Drawing.Size(234, 22);
 		this.openCoverChooserToolStripMenuItem.Text = "Open &Cover Chooser";
 		this.openCoverChooserToolStripMenuItem.ToolTipText = "Opens the Cover Chooser";
 		this.openCoverChooserToolStripMenuItem.Click += new
@@ -1627,7 +1627,7 @@ System.EventHandler(this.openCoverChooserToolStripMenuItem_Click);
 		// menuBiography
 		//
 		this.menuBiography.Name = "menuBiography";
-		this.menuBiography.Size = new System.Drawing.Size(234, APPCOMMAND_TREBLE_DOWN);
+		this.menuBiography.Size = new System.Drawing.Size(234, 22);
 		this.menuBiography.Text = "Open Biography";
 		this.menuBiography.ToolTipText = "Opens the Biography webpage generated by the Biography plugin (http://www.plugins.example/slim-plugins/)";
 		this.menuBiography.Click += new System.EventHandler(this.menuBiography_Click);
@@ -1636,7 +1636,7 @@ System.EventHandler(this.openCoverChooserToolStripMenuItem_Click);
 		// menuAlbumReview
 		//
 		this.menuAlbumReview.Name = "menuAlbumReview";
-		this.menuAlbumReview.Size = new System.Drawing.Size(234, APPCOMMAND_TREBLE_DOWN);
+		this.menuAlbumReview.Size = new System.Drawing.Size(234, 22);
 		this.menuAlbumReview.Text = "Open Album Review";
 		this.menuAlbumReview.ToolTipText = "Opens the Album Review webpage generated by the Album Review plugin (http://www.plugins.example/slim-plugins/)";
 		this.menuAlbumReview.Click += new System.EventHandler(this.menuAlbumReview_Click);
@@ -1651,7 +1651,7 @@ System.EventHandler(this.openCoverChooserToolStripMenuItem_Click);
 		// menuTagger
 		//
 		this.menuTagger.Name = "menuTagger";
-		this.menuTagger.Size = new System.Drawing.Size(234, APPCOMMAND_TREBLE_DOWN);
+		this.menuTagger.Size = new System.Drawing.Size(234, 22);
 		this.menuTagger.Text = "Launch &Tagger";
 		this.menuTagger.ToolTipText = "Launch the tagging application set up via the options window";
 		this.menuTagger.Click += new System.EventHandler(this.menuTagger_Click);
@@ -1660,7 +1660,7 @@ System.EventHandler(this.openCoverChooserToolStripMenuItem_Click);
 		// menuFolder
 		//
 		this.menuFolder.Name = "menuFolder";
-		this.menuFolder.Size = new System.Drawing.Size(234, APPCOMMAND_TREBLE_DOWN);
+		this.menuFolder.Size = new System.Drawing.Size(234, 22);
 		this.menuFolder.Text = "Open &Folder";
 		this.menuFolder.ToolTipText = "Open an explorer window pointing to the folder on your server which contains the currently playing song, or just open the root if no songs are playing";
 		this.menuFolder.Click += new System.EventHandler(this.menuFolder_Click);
@@ -1686,14 +1686,14 @@ System.EventHandler(this.openCoverChooserToolStripMenuItem_Click);
 																 this.menuEMusicLookup
 															});
 		this.lookupToolStripMenuItem.Name = "lookupToolStripMenuItem";
-		this.lookupToolStripMenuItem.Size = new System.Drawing.Size(234, APPCOMMAND_TREBLE_DOWN);
+		this.lookupToolStripMenuItem.Size = new System.Drawing.Size(234, 22);
 		this.lookupToolStripMenuItem.Text = "Lookup";
 
 		//
 		// menuAllMusicLookup
 		//
 		this.menuAllMusicLookup.Name = "menuAllMusicLookup";
-		this.menuAllMusicLookup.Size = new System.Drawing.Size(201, APPCOMMAND_TREBLE_DOWN);
+		this.menuAllMusicLookup.Size = new System.Drawing.Size(201, 22);
 		this.menuAllMusicLookup.Text = "All Musi&c Lookup";
 		this.menuAllMusicLookup.Click += new System.EventHandler(this.menuAllMusicLookup_Click);
 
@@ -1701,7 +1701,7 @@ System.EventHandler(this.openCoverChooserToolStripMenuItem_Click);
 		// menuAmazonLookup
 		//
 		this.menuAmazonLookup.Name = "menuAmazonLookup";
-		this.menuAmazonLookup.Size = new System.Drawing.Size(201, APPCOMMAND_TREBLE_DOWN);
+		this.menuAmazonLookup.Size = new System.Drawing.Size(201, 22);
 		this.menuAmazonLookup.Text = "&Amazon Lookup";
 		this.menuAmazonLookup.Click += new System.EventHandler(this.menuAmazonLookup_Click);
 
@@ -1709,7 +1709,7 @@ System.EventHandler(this.openCoverChooserToolStripMenuItem_Click);
 		// menuGoogleLookup
 		//
 		this.menuGoogleLookup.Name = "menuGoogleLookup";
-		this.menuGoogleLookup.Size = new System.Drawing.Size(201, APPCOMMAND_TREBLE_DOWN);
+		this.menuGoogleLookup.Size = new System.Drawing.Size(201, 22);
 		this.menuGoogleLookup.Text = "&Google Lookup";
 		this.menuGoogleLookup.Click += new System.EventHandler(this.menuGoogleLookup_Click);
 
@@ -1717,7 +1717,7 @@ System.EventHandler(this.openCoverChooserToolStripMenuItem_Click);
 		// menuLastFMLookup
 		//
 		this.menuLastFMLookup.Name = "menuLastFMLookup";
-		this.menuLastFMLookup.Size = new System.Drawing.Size(201, APPCOMMAND_TREBLE_DOWN);
+		this.menuLastFMLookup.Size = new System.Drawing.Size(201, 22);
 		this.menuLastFMLookup.Text = "&LastFM Lookup";
 		this.menuLastFMLookup.Click += new System.EventHandler(this.menuLastFMLookup_Click);
 
@@ -1725,7 +1725,7 @@ System.EventHandler(this.openCoverChooserToolStripMenuItem_Click);
 		// menuMSNLookup
 		//
 		this.menuMSNLookup.Name = "menuMSNLookup";
-		this.menuMSNLookup.Size = new System.Drawing.Size(201, APPCOMMAND_TREBLE_DOWN);
+		this.menuMSNLookup.Size = new System.Drawing.Size(201, 22);
 		this.menuMSNLookup.Text = "&MSN Music Lookup";
 		this.menuMSNLookup.Click += new System.EventHandler(this.menuMSNLookup_Click);
 
@@ -1733,7 +1733,7 @@ System.EventHandler(this.openCoverChooserToolStripMenuItem_Click);
 		// menuWikipediaLookup
 		//
 		this.menuWikipediaLookup.Name = "menuWikipediaLookup";
-		this.menuWikipediaLookup.Size = new System.Drawing.Size(201, APPCOMMAND_TREBLE_DOWN);
+		this.menuWikipediaLookup.Size = new System.Drawing.Size(201, 22);
 		this.menuWikipediaLookup.Text = "&Wikipedia Lookup";
 		this.menuWikipediaLookup.Click += new System.EventHandler(this.menuWikipediaLookup_Click);
 
@@ -1741,7 +1741,7 @@ System.EventHandler(this.openCoverChooserToolStripMenuItem_Click);
 		// menuYahooLookup
 		//
 		this.menuYahooLookup.Name = "menuYahooLookup";
-		this.menuYahooLookup.Size = new System.Drawing.Size(201, APPCOMMAND_TREBLE_DOWN);
+		this.menuYahooLookup.Size = new System.Drawing.Size(201, 22);
 		this.menuYahooLookup.Text = "&Yahoo Music Lookup";
 		this.menuYahooLookup.Click += new System.EventHandler(this.menuYahooLookup_Click);
 
@@ -1749,7 +1749,7 @@ System.EventHandler(this.openCoverChooserToolStripMenuItem_Click);
 		// menuEMusicLookup
 		//
 		this.menuEMusicLookup.Name = "menuEMusicLookup";
-		this.menuEMusicLookup.Size = new System.Drawing.Size(201, APPCOMMAND_TREBLE_DOWN);
+		this.menuEMusicLookup.Size = new System.Drawing.Size(201, 22);
 		this.menuEMusicLookup.Text = "eMusic Lookup";
 		this.menuEMusicLookup.Click += new System.EventHandler(this.menuEMusicLookup_Click);
 
@@ -1763,7 +1763,7 @@ System.EventHandler(this.openCoverChooserToolStripMenuItem_Click);
 		// menuExport
 		//
 		this.menuExport.Name = "menuExport";
-		this.menuExport.Size = new System.Drawing.Size(234, APPCOMMAND_TREBLE_DOWN);
+		this.menuExport.Size = new System.Drawing.Size(234, 22);
 		this.menuExport.Text = "&Export Library...";
 		this.menuExport.Click += new System.EventHandler(this.menuExport_Click);
 
@@ -1783,14 +1783,14 @@ System.EventHandler(this.openCoverChooserToolStripMenuItem_Click);
 													  this.menuParty
 												 });
 		this.menuViewMode.Name = "menuViewMode";
-		this.menuViewMode.Size = new System.Drawing.Size(234, APPCOMMAND_TREBLE_DOWN);
+		this.menuViewMode.Size = new System.Drawing.Size(234, 22);
 		this.menuViewMode.Text = "View Mode";
 
 		//
 		// menuTouchScreen
 		//
 		this.menuTouchScreen.Name = "menuTouchScreen";
-		this.menuTouchScreen.Size = new System.Drawing.Size(190, APPCOMMAND_TREBLE_DOWN);
+		this.menuTouchScreen.Size = new System.Drawing.Size(190, 22);
 		this.menuTouchScreen.Text = "Touch Screen";
 		this.menuTouchScreen.Click += new System.EventHandler(this.menuTouchScreen_Click);
 
@@ -1799,7 +1799,7 @@ System.EventHandler(this.openCoverChooserToolStripMenuItem_Click);
 		//
 		this.menuFullScreen.Name = "menuFullScreen";
 		this.menuFullScreen.ShortcutKeys = System.Windows.Forms.Keys.F11;
-		this.menuFullScreen.Size = new System.Drawing.Size(190, APPCOMMAND_TREBLE_DOWN);
+		this.menuFullScreen.Size = new System.Drawing.Size(190, 22);
 		this.menuFullScreen.Text = "Full Screen";
 		this.menuFullScreen.Click += new System.EventHandler(this.menuFullScreen_Click);
 
@@ -1808,7 +1808,7 @@ System.EventHandler(this.openCoverChooserToolStripMenuItem_Click);
 		//
 		this.menuParty.Name = "menuParty";
 		this.menuParty.ShortcutKeys = (((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.Shift) | System.Windows.Forms.Keys.P));
-		this.menuParty.Size = new System.Drawing.Size(190, APPCOMMAND_TREBLE_DOWN);
+		this.menuParty.Size = new System.Drawing.Size(190, 22);
 		this.menuParty.Text = "Party";
 		this.menuParty.Click += new System.EventHandler(this.menuParty_Click);
 
@@ -1833,7 +1833,7 @@ System.EventHandler(this.openCoverChooserToolStripMenuItem_Click);
 													 this.menuBrowseCLI
 											   });
 		this.menuBrowser.Name = "menuBrowser";
-		this.menuBrowser.Size = new System.Drawing.Size(234, APPCOMMAND_TREBLE_DOWN);
+		this.menuBrowser.Size = new System.Drawing.Size(234, 22);
 		this.menuBrowser.Text = "Open SlimServer &Browser";
 		this.menuBrowser.ToolTipText = "Open the main slimserver page in a web browser";
 		this.menuBrowser.Click += new System.EventHandler(this.menuBrowser_Click);
@@ -1842,7 +1842,7 @@ System.EventHandler(this.openCoverChooserToolStripMenuItem_Click);
 		// menuBrowseMusicFolder
 		//
 		this.menuBrowseMusicFolder.Name = "menuBrowseMusicFolder";
-		this.menuBrowseMusicFolder.Size = new System.Drawing.Size(202, APPCOMMAND_TREBLE_DOWN);
+		this.menuBrowseMusicFolder.Size = new System.Drawing.Size(202, 22);
 		this.menuBrowseMusicFolder.Text = "Browse Music Folder";
 		this.menuBrowseMusicFolder.Click += new System.EventHandler(this.menuBrowseMusicFolder_Click);
 
@@ -1856,7 +1856,7 @@ System.EventHandler(this.openCoverChooserToolStripMenuItem_Click);
 		// menuBrowsePlayerSettings
 		//
 		this.menuBrowsePlayerSettings.Name = "menuBrowsePlayerSettings";
-		this.menuBrowsePlayerSettings.Size = new System.Drawing.Size(202, APPCOMMAND_TREBLE_DOWN);
+		this.menuBrowsePlayerSettings.Size = new System.Drawing.Size(202, 22);
 		this.menuBrowsePlayerSettings.Text = "Player Settings";
 		this.menuBrowsePlayerSettings.Click += new System.EventHandler(this.menuBrowsePlayerSettings_Click);
 
@@ -1864,7 +1864,7 @@ System.EventHandler(this.openCoverChooserToolStripMenuItem_Click);
 		// menuBrowseServerSettings
 		//
 		this.menuBrowseServerSettings.Name = "menuBrowseServerSettings";
-		this.menuBrowseServerSettings.Size = new System.Drawing.Size(202, APPCOMMAND_TREBLE_DOWN);
+		this.menuBrowseServerSettings.Size = new System.Drawing.Size(202, 22);
 		this.menuBrowseServerSettings.Text = "Server Settings";
 		this.menuBrowseServerSettings.Click += new System.EventHandler(this.menuBrowseServerSettings_Click);
 
@@ -1878,7 +1878,7 @@ System.EventHandler(this.openCoverChooserToolStripMenuItem_Click);
 		// songInfoToolStripMenuItem1
 		//
 		this.songInfoToolStripMenuItem1.Name = "songInfoToolStripMenuItem1";
-		this.songInfoToolStripMenuItem1.Size = new System.Drawing.Size(202, APPCOMMAND_TREBLE_DOWN);
+		this.songInfoToolStripMenuItem1.Size = new System.Drawing.Size(202, 22);
 		this.songInfoToolStripMenuItem1.Text = "Song Info";
 		this.songInfoToolStripMenuItem1.Click += new System.EventHandler(this.songInfoToolStripMenuItem1_Click);
 
@@ -1892,7 +1892,7 @@ System.EventHandler(this.openCoverChooserToolStripMenuItem_Click);
 		// menuBrowseCLI
 		//
 		this.menuBrowseCLI.Name = "menuBrowseCLI";
-		this.menuBrowseCLI.Size = new System.Drawing.Size(202, APPCOMMAND_TREBLE_DOWN);
+		this.menuBrowseCLI.Size = new System.Drawing.Size(202, 22);
 		this.menuBrowseCLI.Text = "CLI Docs";
 		this.menuBrowseCLI.Click += new System.EventHandler(this.menuBrowseCLI_Click);
 
@@ -1900,7 +1900,7 @@ System.EventHandler(this.openCoverChooserToolStripMenuItem_Click);
 		// menuOptions
 		//
 		this.menuOptions.Name = "menuOptions";
-		this.menuOptions.Size = new System.Drawing.Size(234, APPCOMMAND_TREBLE_DOWN);
+		this.menuOptions.Size = new System.Drawing.Size(234, 22);
 		this.menuOptions.Text = "&Preferences...";
 		this.menuOptions.ToolTipText = "Open the preferences window";
 		this.menuOptions.Click += new System.EventHandler(this.menuOptions_Click);
@@ -1911,14 +1911,14 @@ System.EventHandler(this.openCoverChooserToolStripMenuItem_Click);
 		this.helpToolStripMenuItem.DropDownItems.AddRange(new
 System.Windows.Forms.ToolStripItem[] { this.menuAbout });
 		this.helpToolStripMenuItem.Name = "helpToolStripMenuItem";
-		this.helpToolStripMenuItem.Size = new System.Drawing.Size(47, APPCOMMAND_BASS_BOOST);
+		this.helpToolStripMenuItem.Size = new System.Drawing.Size(47, 20);
 		this.helpToolStripMenuItem.Text = "&Help";
 
 		//
 		// menuAbout
 		//
 		this.menuAbout.Name = "menuAbout";
-		this.menuAbout.Size = new System.Drawing.Size(168, APPCOMMAND_TREBLE_DOWN);
+		this.menuAbout.Size = new System.Drawing.Size(168, 22);
 		this.menuAbout.Text = "&About Moose...";
 		this.menuAbout.ToolTipText = "Open the About window";
 		this.menuAbout.Click += new System.EventHandler(this.menuAbout_Click);
@@ -1934,7 +1934,7 @@ System.Windows.Forms.ToolStripItem[] { this.menuAbout });
 		this.panelTrackDetails.Margin = new System.Windows.Forms.Padding(4);
 		this.panelTrackDetails.Name = "panelTrackDetails";
 		this.panelTrackDetails.Size = new System.Drawing.Size(686, 275);
-		this.panelTrackDetails.TabIndex = m_nMinSplitterDistanceFromTopOfForm;
+		this.panelTrackDetails.TabIndex = 50;
 		this.panelTrackDetails.Visible = false;
 
 		//
@@ -1975,7 +1975,7 @@ System.Convert.ToByte(0));
 		this.contextRefresh.Name = "contextRefresh";
 		this.contextRefresh.ShortcutKeyDisplayString = "F5";
 		this.contextRefresh.ShortcutKeys = System.Windows.Forms.Keys.F5;
-		this.contextRefresh.Size = new System.Drawing.Size(182, APPCOMMAND_TREBLE_DOWN);
+		this.contextRefresh.Size = new System.Drawing.Size(182, 22);
 		this.contextRefresh.Text = "&Refresh";
 		this.contextRefresh.ToolTipText = "Re-request and refresh the currently displayed playlist";
 		this.contextRefresh.Click += new System.EventHandler(this.menuRefresh_Click);
@@ -2005,7 +2005,7 @@ System.Convert.ToByte(0));
 																 this.contextRemoveAllDuplicates
 															});
 		this.removeToolStripMenuItem.Name = "removeToolStripMenuItem";
-		this.removeToolStripMenuItem.Size = new System.Drawing.Size(182, APPCOMMAND_TREBLE_DOWN);
+		this.removeToolStripMenuItem.Size = new System.Drawing.Size(182, 22);
 		this.removeToolStripMenuItem.Text = "Remove";
 
 		//
@@ -2014,7 +2014,7 @@ System.Convert.ToByte(0));
 		this.contextRemoveAll.Name = "contextRemoveAll";
 		this.contextRemoveAll.ShortcutKeys = ((((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.Space)
 | System.Windows.Forms.Keys.Back) | System.Windows.Forms.Keys.MButton) | System.Windows.Forms.Keys.RButton);
-		this.contextRemoveAll.Size = new System.Drawing.Size(211, APPCOMMAND_TREBLE_DOWN);
+		this.contextRemoveAll.Size = new System.Drawing.Size(211, 22);
 		this.contextRemoveAll.Text = "Remove A&ll";
 		this.contextRemoveAll.ToolTipText = "Remove all songs from the current playlist";
 		this.contextRemoveAll.Click += new System.EventHandler(this.menuRemoveAll_Click);
@@ -2024,7 +2024,7 @@ System.Convert.ToByte(0));
 		//
 		this.contextRemoveSelected.Name = "contextRemoveSelected";
 		this.contextRemoveSelected.ShortcutKeys = System.Windows.Forms.Keys.Delete;
-		this.contextRemoveSelected.Size = new System.Drawing.Size(211, APPCOMMAND_TREBLE_DOWN);
+		this.contextRemoveSelected.Size = new System.Drawing.Size(211, 22);
 		this.contextRemoveSelected.Text = "Remove Selecte&d Songs";
 		this.contextRemoveSelected.ToolTipText = "Remove the selected song or songs from the current playlist";
 		this.contextRemoveSelected.Click += new System.EventHandler(this.menuRemoveSelected_Click);
@@ -2033,7 +2033,7 @@ System.Convert.ToByte(0));
 		// contextRemoveSelectedAlbum
 		//
 		this.contextRemoveSelectedAlbum.Name = "contextRemoveSelectedAlbum";
-		this.contextRemoveSelectedAlbum.Size = new System.Drawing.Size(211, APPCOMMAND_TREBLE_DOWN);
+		this.contextRemoveSelectedAlbum.Size = new System.Drawing.Size(211, 22);
 		this.contextRemoveSelectedAlbum.Text = "Remove Selected Albums";
 		this.contextRemoveSelectedAlbum.Click += new System.EventHandler(this.contextRemoveSelectedAlbum_Click);
 
@@ -2041,7 +2041,7 @@ System.Convert.ToByte(0));
 		// contextRemoveSelectedArtists
 		//
 		this.contextRemoveSelectedArtists.Name = "contextRemoveSelectedArtists";
-		this.contextRemoveSelectedArtists.Size = new System.Drawing.Size(211, APPCOMMAND_TREBLE_DOWN);
+		this.contextRemoveSelectedArtists.Size = new System.Drawing.Size(211, 22);
 		this.contextRemoveSelectedArtists.Text = "Remove Selected Artists";
 		this.contextRemoveSelectedArtists.Click += new System.EventHandler(this.contextRemoveSelectedArtists_Click);
 
@@ -2055,7 +2055,7 @@ System.Convert.ToByte(0));
 		// contextRemoveAllExcept
 		//
 		this.contextRemoveAllExcept.Name = "contextRemoveAllExcept";
-		this.contextRemoveAllExcept.Size = new System.Drawing.Size(211, APPCOMMAND_TREBLE_DOWN);
+		this.contextRemoveAllExcept.Size = new System.Drawing.Size(211, 22);
 		this.contextRemoveAllExcept.Text = "Remove All &Except Selected";
 		this.contextRemoveAllExcept.ToolTipText = "Remove all songs except the selected ones from the current playlist";
 		this.contextRemoveAllExcept.Click += new System.EventHandler(this.menuRemoveAllExcept_Click);
@@ -2064,7 +2064,7 @@ System.Convert.ToByte(0));
 		// contextRemoveAllBefore
 		//
 		this.contextRemoveAllBefore.Name = "contextRemoveAllBefore";
-		this.contextRemoveAllBefore.Size = new System.Drawing.Size(211, APPCOMMAND_TREBLE_DOWN);
+		this.contextRemoveAllBefore.Size = new System.Drawing.Size(211, 22);
 		this.contextRemoveAllBefore.Text = "Remove All &Before Selected";
 		this.contextRemoveAllBefore.ToolTipText = "Remove all songs before the first selected song in the current playlist";
 		this.contextRemoveAllBefore.Click += new System.EventHandler(this.menuRemoveAllBefore_Click);
@@ -2073,7 +2073,7 @@ System.Convert.ToByte(0));
 		// contextRemoveAllAfter
 		//
 		this.contextRemoveAllAfter.Name = "contextRemoveAllAfter";
-		this.contextRemoveAllAfter.Size = new System.Drawing.Size(211, APPCOMMAND_TREBLE_DOWN);
+		this.contextRemoveAllAfter.Size = new System.Drawing.Size(211, 22);
 		this.contextRemoveAllAfter.Text = "Remove All A&fter Selected";
 		this.contextRemoveAllAfter.ToolTipText = "Remove all songs after the last selected song in the current playlist";
 		this.contextRemoveAllAfter.Click += new System.EventHandler(this.menuRemoveAllAfter_Click);
@@ -2088,7 +2088,7 @@ System.Convert.ToByte(0));
 		// contextRemoveAllLossy
 		//
 		this.contextRemoveAllLossy.Name = "contextRemoveAllLossy";
-		this.contextRemoveAllLossy.Size = new System.Drawing.Size(211, APPCOMMAND_TREBLE_DOWN);
+		this.contextRemoveAllLossy.Size = new System.Drawing.Size(211, 22);
 		this.contextRemoveAllLossy.Text = "Remove All non-Flacs";
 		this.contextRemoveAllLossy.Click += new System.EventHandler(this.menuRemoveAllLossy_Click);
 
@@ -2096,7 +2096,7 @@ System.Convert.ToByte(0));
 		// contextRemoveAllLossless
 		//
 		this.contextRemoveAllLossless.Name = "contextRemoveAllLossless";
-		this.contextRemoveAllLossless.Size = new System.Drawing.Size(211, APPCOMMAND_TREBLE_DOWN);
+		this.contextRemoveAllLossless.Size = new System.Drawing.Size(211, 22);
 		this.contextRemoveAllLossless.Text = "Remove All Flacs and Wavs";
 		this.contextRemoveAllLossless.Click += new System.EventHandler(this.menuRemoveAllLossless_Click);
 
@@ -2104,7 +2104,7 @@ System.Convert.ToByte(0));
 		// contextRemoveAllDuplicates
 		//
 		this.contextRemoveAllDuplicates.Name = "contextRemoveAllDuplicates";
-		this.contextRemoveAllDuplicates.Size = new System.Drawing.Size(211, APPCOMMAND_TREBLE_DOWN);
+		this.contextRemoveAllDuplicates.Size = new System.Drawing.Size(211, 22);
 		this.contextRemoveAllDuplicates.Text = "Remove All Duplicates";
 		this.contextRemoveAllDuplicates.Click += new System.EventHandler(this.menuRemoveAllDuplicates_Click);
 
@@ -2118,7 +2118,7 @@ System.Convert.ToByte(0));
 																 this.contextClearSelection
 															});
 		this.selectToolStripMenuItem.Name = "selectToolStripMenuItem";
-		this.selectToolStripMenuItem.Size = new System.Drawing.Size(182, APPCOMMAND_TREBLE_DOWN);
+		this.selectToolStripMenuItem.Size = new System.Drawing.Size(182, 22);
 		this.selectToolStripMenuItem.Text = "Select";
 
 		//
@@ -2126,7 +2126,7 @@ System.Convert.ToByte(0));
 		//
 		this.contextSelectAll.Name = "contextSelectAll";
 		this.contextSelectAll.ShortcutKeys = (((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.A)));
-		this.contextSelectAll.Size = new System.Drawing.Size(156, APPCOMMAND_TREBLE_DOWN);
+		this.contextSelectAll.Size = new System.Drawing.Size(156, 22);
 		this.contextSelectAll.Text = "Select &All";
 		this.contextSelectAll.Click += new System.EventHandler(this.menuSelectAll_Click);
 
@@ -2134,7 +2134,7 @@ System.Convert.ToByte(0));
 		// contextInvertSelection
 		//
 		this.contextInvertSelection.Name = "contextInvertSelection";
-		this.contextInvertSelection.Size = new System.Drawing.Size(156, APPCOMMAND_TREBLE_DOWN);
+		this.contextInvertSelection.Size = new System.Drawing.Size(156, 22);
 		this.contextInvertSelection.Text = "&Invert Selection";
 		this.contextInvertSelection.Click += new System.EventHandler(this.menuInvertSelection_Click);
 
@@ -2142,7 +2142,7 @@ System.Convert.ToByte(0));
 		// contextClearSelection
 		//
 		this.contextClearSelection.Name = "contextClearSelection";
-		this.contextClearSelection.Size = new System.Drawing.Size(156, APPCOMMAND_TREBLE_DOWN);
+		this.contextClearSelection.Size = new System.Drawing.Size(156, 22);
 		this.contextClearSelection.Text = "&Clear Selection";
 		this.contextClearSelection.Click += new System.EventHandler(this.menuClearSelection_Click);
 
@@ -2155,14 +2155,14 @@ System.Convert.ToByte(0));
 																 this.contextLoadPlaylist
 															});
 		this.manageToolStripMenuItem.Name = "manageToolStripMenuItem";
-		this.manageToolStripMenuItem.Size = new System.Drawing.Size(182, APPCOMMAND_TREBLE_DOWN);
+		this.manageToolStripMenuItem.Size = new System.Drawing.Size(182, 22);
 		this.manageToolStripMenuItem.Text = "Manage";
 
 		//
 		// toolStripMenuItem4
 		//
 		this.toolStripMenuItem4.Name = "toolStripMenuItem4";
-		this.toolStripMenuItem4.Size = new System.Drawing.Size(110, APPCOMMAND_TREBLE_DOWN);
+		this.toolStripMenuItem4.Size = new System.Drawing.Size(110, 22);
 		this.toolStripMenuItem4.Text = "&Save...";
 		this.toolStripMenuItem4.ToolTipText = "Save the current playlist";
 		this.toolStripMenuItem4.Click += new System.EventHandler(this.menuSavePlaylist_Click);
@@ -2171,7 +2171,7 @@ System.Convert.ToByte(0));
 		// contextLoadPlaylist
 		//
 		this.contextLoadPlaylist.Name = "contextLoadPlaylist";
-		this.contextLoadPlaylist.Size = new System.Drawing.Size(110, APPCOMMAND_TREBLE_DOWN);
+		this.contextLoadPlaylist.Size = new System.Drawing.Size(110, 22);
 		this.contextLoadPlaylist.Text = "&Load...";
 		this.contextLoadPlaylist.ToolTipText = "Load a new playlist";
 		this.contextLoadPlaylist.Click += new System.EventHandler(this.menuLoadPlaylist_Click);
@@ -2180,7 +2180,7 @@ System.Convert.ToByte(0));
 		// songInfoToolStripMenuItem
 		//
 		this.songInfoToolStripMenuItem.Name = "songInfoToolStripMenuItem";
-		this.songInfoToolStripMenuItem.Size = new System.Drawing.Size(182, APPCOMMAND_TREBLE_DOWN);
+		this.songInfoToolStripMenuItem.Size = new System.Drawing.Size(182, 22);
 		this.songInfoToolStripMenuItem.Text = "Song Info...";
 		this.songInfoToolStripMenuItem.Click += new System.EventHandler(this.songInfoToolStripMenuItem_Click);
 
@@ -2194,7 +2194,7 @@ System.Convert.ToByte(0));
 		// contextCreateMIPPlaylist
 		//
 		this.contextCreateMIPPlaylist.Name = "contextCreateMIPPlaylist";
-		this.contextCreateMIPPlaylist.Size = new System.Drawing.Size(182, APPCOMMAND_TREBLE_DOWN);
+		this.contextCreateMIPPlaylist.Size = new System.Drawing.Size(182, 22);
 		this.contextCreateMIPPlaylist.Text = "Create MusicIP Playlist";
 		this.contextCreateMIPPlaylist.Click += new System.EventHandler(this.contextCreateMIPPlaylist_Click);
 

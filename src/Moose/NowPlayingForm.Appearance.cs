@@ -27,7 +27,7 @@ namespace Moose
 				contextPicture.Renderer = new AlphaStripRenderer();
 				contextLibrary.Renderer = new AlphaStripRenderer();
 			}
-			menuStrip.Bounds = new System.Drawing.Rectangle(m_nSizingMarginX, m_nTitleBarHeight+1, this.ClientRectangle.Width, APPCOMMAND_BASS_BOOST);
+			menuStrip.Bounds = new System.Drawing.Rectangle(m_nSizingMarginX, m_nTitleBarHeight+1, this.ClientRectangle.Width, 20);
 
 			// Hook gvPlaylist's drop events
 			if (PlayDroppedItem != null)
@@ -90,7 +90,7 @@ namespace Moose
 			BuildPlayersMenu();
 			Console.WriteLine("NowPlayingForm_Load after buildplayersmenu");
 
-			m_nSizingGripSize = APPCOMMAND_MEDIA_PREVIOUSTRACK;
+			m_nSizingGripSize = 12;
 
 			SortOutTooltips();
 			Console.WriteLine("NowPlayingForm_Load finished");
@@ -181,7 +181,7 @@ namespace Moose
 					{
 						if (m_bLastRefreshPlayingInfoHadCover != DisplayCoverArt)
 						{
-							this.Invalidate(new Rectangle(panelTrackDetails.Location.X - APPCOMMAND_BASS_BOOST, panelTrackDetails.Location.Y, panelTrackDetails.Size.Width + APPCOMMAND_BASS_BOOST, panelTrackDetails.Height), false);
+							this.Invalidate(new Rectangle(panelTrackDetails.Location.X - 20, panelTrackDetails.Location.Y, panelTrackDetails.Size.Width + 20, panelTrackDetails.Height), false);
 						}
 						else
 						{

@@ -132,7 +132,7 @@ namespace Moose
 
                     menuStrip.Font.Dispose();
                     menuStrip.Font = new Font("Verdana", 9f, FontStyle.Regular, GraphicsUnit.Point, (byte)(0));
-                    menuStrip.Size = new Size(menuStrip.Size.Width, APPCOMMAND_BASS_BOOST);
+                    menuStrip.Size = new Size(menuStrip.Size.Width, 20);
 
                     toolTip.Active = true;
                     toolTipTitle.Active = true;

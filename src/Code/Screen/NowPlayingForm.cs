@@ -597,19 +597,19 @@ namespace Moose
         {
             int nTrackHeight = (int)(m_nFontInfoSize * 1.333f);
             int nLabelHeight = (int)(m_nFontLabelSize * 1.333f);
-            int nTrackMargin = APPCOMMAND_MEDIA_PREVIOUSTRACK; // Normal spacing between track name and track time
+            int nTrackMargin = 12; // Normal spacing between track name and track time
 
             Rectangle trackInfoRect = GetTrackInfoRect(true);
 
             return new Rectangle(trackInfoRect.Location.X + 2, trackInfoRect.Location.Y + nLabelHeight + nTrackHeight + nTrackMargin,
-                trackInfoRect.Width - 10, APPCOMMAND_TREBLE_DOWN);
+                trackInfoRect.Width - 10, 22);
         }
 
         private Rectangle GetBitrateRect()
         {
             int nTrackHeight = (int)(m_nFontInfoSize * 1.333f);
             int nLabelHeight = (int)(m_nFontLabelSize * 1.333f);
-            int nTrackMargin = APPCOMMAND_MEDIA_PREVIOUSTRACK; // Normal spacing between track name and track time
+            int nTrackMargin = 12; // Normal spacing between track name and track time
 
             Rectangle trackInfoRect = GetTrackInfoRect(true);
 
@@ -623,7 +623,7 @@ namespace Moose
             Rectangle trackInfoRect = GetTrackInfoRect(true);
 
             return new Rectangle(trackInfoRect.Location.X + trackInfoRect.Width - 66 - 10, trackInfoRect.Location.Y + 3,
-                66, APPCOMMAND_MEDIA_PLAY_PAUSE);
+                66, 14);
         }
 
 
@@ -631,7 +631,7 @@ namespace Moose
         {
             int nTrackHeight = (int)(m_nFontInfoSize * 1.333f);
             int nLabelHeight = (int)(m_nFontLabelSize * 1.333f);
-            int nTrackMargin = APPCOMMAND_MEDIA_PREVIOUSTRACK; // Normal spacing between track name and track time
+            int nTrackMargin = 12; // Normal spacing between track name and track time
 
             Rectangle trackInfoRect = GetTrackInfoRect(true);
 

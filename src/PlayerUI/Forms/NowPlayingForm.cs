@@ -281,7 +281,7 @@ namespace Moose
 				}
 			}
 
-			if (panelPicture.Height > APPCOMMAND_BASS_BOOST && m_PlayerInfo.PlayingTitle != null)
+			if (panelPicture.Height > 20 && m_PlayerInfo.PlayingTitle != null)
 			{
 				DrawArtwork(g);
 			}
@@ -1028,7 +1028,7 @@ namespace Moose
 				return;
 			if (CursorInEdgeSizingArea(e.Location) == SizingDirection.None) // (Not on the edge - dragging)
 			{
-				int buttonSize = APPCOMMAND_MEDIA_PREVIOUSTRACK;
+				int buttonSize = 12;
 				RectangleF resizeButtonRect = new RectangleF(ClientRectangle.Width - buttonSize, (ClientRectangle.Height - buttonSize) , buttonSize, buttonSize);
 				RectangleF volRect = new RectangleF(labelVolume.Location, labelVolume.Size);
 				RectangleF timeRect = new RectangleF(GetTimeRect().Location, GetTimeRect().Size);
