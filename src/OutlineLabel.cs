@@ -157,7 +157,7 @@ namespace Moose
             get
             {
                 CreateParams createParams = base.CreateParams;
-                createParams.ExStyle |= 0x20;
+                createParams.ExStyle |= (int)Win32.WindowLong.WindowExStyles.WS_EX_TRANSPARENT;
                 return createParams;
             }
         }

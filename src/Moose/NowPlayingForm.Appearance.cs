@@ -1016,15 +1016,15 @@ namespace Moose
 			int nStart;
 			int nEnd;
 
-			nStart = buttonLibrary2.Location.X + buttonLibrary2.Width + 4;
+			nStart = buttonLibrary2.Location.X + buttonLibrary2.Width + m_nModeButtonMargin;
 			if (labelStrength.Visible || buttonShuffle.Visible)
 			{
-				nStart = labelStrength.Location.X + labelStrength.Width + 4;
+				nStart = labelStrength.Location.X + labelStrength.Width + m_nModeButtonMargin;
 			}
-			nEnd = buttonPower3.Location.X - nStart - 4;
+			nEnd = buttonPower3.Location.X - nStart - m_nModeButtonMargin;
 			if (labelVolume.Visible || buttonVolume.Visible)
 			{
-				nEnd = labelVolume.Location.X - nStart - 4;
+				nEnd = labelVolume.Location.X - nStart - m_nModeButtonMargin;
 			}
 
 			if (nEnd >= 0)

@@ -488,7 +488,7 @@ namespace Moose
 
         public void RefreshDesktop()
         {
-            SHChangeNotify(SHCNE_ASSOCCHANGED, 0, IntPtr.Zero, IntPtr.Zero);
+            SHChangeNotify(SHCNE_ASSOCCHANGED, SHCNF_IDLIST, IntPtr.Zero, IntPtr.Zero);
         }
 
         public bool TrayIconPause
@@ -532,7 +532,6 @@ namespace Moose
         protected override void WndProc(ref System.Windows.Forms.Message m)
         {
             // Listen for system screensavers
-            const int WM_SYSCOMMAND = 0x0112;
             if (m.Msg == WM_SYSCOMMAND && DisableScreensavers)
             {
                 // Screen saver trying to start?
@@ -736,16 +735,16 @@ namespace Moose
                 MediaKeyNext = new CodeProject.SystemHotkey.SystemHotkey(this.components);
                 MediaKeyPrevious = new CodeProject.SystemHotkey.SystemHotkey(this.components);
 
-                MediaKeyPlay.RegisterRawHotkey(179);
+                MediaKeyPlay.RegisterRawHotkey((int)Keys.MediaPlayPause);
                 MediaKeyPlay.Pressed += new System.EventHandler(systemHotkey_Play_Pressed);
 
-                MediaKeyStop.RegisterRawHotkey(178);
+                MediaKeyStop.RegisterRawHotkey((int)Keys.MediaStop);
                 MediaKeyStop.Pressed += new System.EventHandler(systemHotkey_Stop_Pressed);
 
-                MediaKeyNext.RegisterRawHotkey(176);
+                MediaKeyNext.RegisterRawHotkey((int)Keys.MediaNextTrack);
                 MediaKeyNext.Pressed += new System.EventHandler(systemHotkey_Next_Pressed);
 
-                MediaKeyPrevious.RegisterRawHotkey(177);
+                MediaKeyPrevious.RegisterRawHotkey((int)Keys.MediaPreviousTrack);
                 MediaKeyPrevious.Pressed += new System.EventHandler(systemHotkey_Previous_Pressed);
             }
             catch
@@ -762,13 +761,13 @@ namespace Moose
                 MediaKeyVolUp = new CodeProject.SystemHotkey.SystemHotkey(this.components);
                 MediaKeyVolDown = new CodeProject.SystemHotkey.SystemHotkey(this.components);
 
-                MediaKeyMute.RegisterRawHotkey(173);
+                MediaKeyMute.RegisterRawHotkey((int)Keys.VolumeMute);
                 MediaKeyMute.Pressed += new System.EventHandler(systemHotkey_Mute_Pressed);
 
-                MediaKeyVolUp.RegisterRawHotkey(175);
+                MediaKeyVolUp.RegisterRawHotkey((int)Keys.VolumeUp);
                 MediaKeyVolUp.Pressed += new System.EventHandler(systemHotkey_VolUp_Pressed);
 
-                MediaKeyVolDown.RegisterRawHotkey(174);
+                MediaKeyVolDown.RegisterRawHotkey((int)Keys.VolumeDown);
                 MediaKeyVolDown.Pressed += new System.EventHandler(systemHotkey_VolDown_Pressed);
             }
             catch

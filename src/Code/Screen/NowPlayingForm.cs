@@ -474,10 +474,10 @@ namespace Moose
                 nTopOfPlinth = this.menuStrip.Bottom;
             
 
-            int nMargin = 8;
+            int nMargin = m_nSpaceBetweenPanelsAndMenu;
             int nTop = nTopOfPlinth + nMargin;
 
-            int nBottomOfPanelPicture = this.splitter1.Location.Y - nTop - 6;
+            int nBottomOfPanelPicture = this.splitter1.Location.Y - nTop - m_nSpaceBetweenPicturePanelAndSplitter;
             if (nBottomOfPanelPicture <= 6)
                 this.panelPicture.Visible = false;
             
@@ -485,19 +485,19 @@ namespace Moose
             if (nPanelPictureHeight > this.Width - 30)
                 nPanelPictureHeight = this.Width - 30;
 
-            this.panelPicture.SetBounds(clientRect.X + 8, nTop, nPanelPictureHeight, nBottomOfPanelPicture);
+            this.panelPicture.SetBounds(clientRect.X + m_nSpaceBetweenPanelsAndClientRect, nTop, nPanelPictureHeight, nBottomOfPanelPicture);
 
-            int nLeftOfPanelTrackDetails = this.panelPicture.Location.X + this.panelPicture.Width + 10;
+            int nLeftOfPanelTrackDetails = this.panelPicture.Location.X + this.panelPicture.Width + m_nSpaceBetweenPictureAndTrackPanels;
 
-            int nWidthOfTrackPanel = clientRect.Width - 8 - nLeftOfPanelTrackDetails + clientRect.X;
+            int nWidthOfTrackPanel = clientRect.Width - m_nSpaceBetweenPanelsAndClientRect - nLeftOfPanelTrackDetails + clientRect.X;
 
             this.panelTrackDetails.SetBounds(nLeftOfPanelTrackDetails, nTop, nWidthOfTrackPanel, nBottomOfPanelPicture);
  
-            int nTopOfPlaylist = this.splitter1.Location.Y + 6 + this.splitter1.Height;
-            int nHeight = ButtonPlinthTop - (nTopOfPlaylist + 10);
+            int nTopOfPlaylist = this.splitter1.Location.Y + m_nSpaceBetweenSplitterAndPlaylist + this.splitter1.Height;
+            int nHeight = ButtonPlinthTop - (nTopOfPlaylist + m_nSpaceBetweenPlinthAndPlaylist);
             if (clientRect.Width > 0)
             { 
-                gvPlaylist.SetBounds(clientRect.X + 8, nTopOfPlaylist, clientRect.Width - 16, nHeight);
+                gvPlaylist.SetBounds(clientRect.X + m_nSpaceBetweenPanelsAndClientRect, nTopOfPlaylist, clientRect.Width - 2 * m_nSpaceBetweenPanelsAndClientRect, nHeight);
             }
             if (!EmbedLibrary || EmbeddedLibraryHidden)
             {

@@ -391,7 +391,7 @@ namespace Moose
 			{
 				splitterY = m_nMinSplitterDistanceFromTopOfForm;
 			}
-			splitter1.SetBounds(this.ClientRectangle.X + m_splitterMargin, splitterY, this.ClientRectangle.Width - m_splitterMargin * 2, 3);
+			splitter1.SetBounds(this.ClientRectangle.X + m_splitterMargin, splitterY, this.ClientRectangle.Width - m_splitterMargin * 2, m_nSplitterHeight);
 
 			PositionPanels();
 
