@@ -922,11 +922,11 @@ namespace Moose
 				{
 					Rectangle rectTrackRating = GetTrackRatingRect();
 					System.Reflection.Assembly ass = System.Reflection.Assembly.GetAssembly(this.GetType());
-					Bitmap bitmapStarEmpty = new Bitmap(ass.GetManifestResourceStream("Moose.icons.star3a12.png"));
-					Bitmap bitmapStarFull = new Bitmap(ass.GetManifestResourceStream("Moose.icons.star3b12.png"));
+					Bitmap bitmapStarFull = new Bitmap(ass.GetManifestResourceStream("Moose.icons.star3a12.png"));
+					Bitmap bitmapStarEmpty = new Bitmap(ass.GetManifestResourceStream("Moose.icons.star3b12.png"));
 					int i;
 					int nStarIndex;
-					int nX = rectTrackRating.Location.X + rectTrackRating.Width - bitmapStarEmpty.Width;
+					int nX = rectTrackRating.Location.X + rectTrackRating.Width - bitmapStarFull.Width;
 					Rectangle rect;
 					for (i = 5; i > 0; i--)
 					{
@@ -939,19 +939,19 @@ namespace Moose
 						{
 							nStarIndex = 1;
 						}
-						rect = new Rectangle(nX, rectTrackRating.Location.Y, bitmapStarEmpty.Width, bitmapStarEmpty.Height);
+						rect = new Rectangle(nX, rectTrackRating.Location.Y, bitmapStarFull.Width, bitmapStarFull.Height);
 						if (nStarIndex == 0)
-						{
-							g.DrawImage(bitmapStarEmpty, rect);
-						}
-						else
 						{
 							g.DrawImage(bitmapStarFull, rect);
 						}
-						nX -= bitmapStarEmpty.Width;
+						else
+						{
+							g.DrawImage(bitmapStarEmpty, rect);
+						}
+						nX -= bitmapStarFull.Width;
 					}
-					bitmapStarEmpty.Dispose();
 					bitmapStarFull.Dispose();
+					bitmapStarEmpty.Dispose();
 				}
 			}
 			catch
