@@ -13,14 +13,14 @@ namespace Moose
         private const Int32 SW_SHOWNOACTIVATE = 4;
         private const Int32 SW_SHOW = 5;
         private bool            m_bAllowOvershoot;
-        private System.Windows.Forms.Timer timer1;
+        private System.Windows.Forms.Timer timerShow;
         private System.ComponentModel.IContainer components;
         private int X;
         private int Y;
         private double m_dFadeIn = 0.01;
         private double m_dFadeOut = 0.01;
-        private System.Windows.Forms.Timer timer2;
-        private System.Windows.Forms.Timer timer3;
+        private System.Windows.Forms.Timer timerHide;
+        private System.Windows.Forms.Timer timerHold;
         private System.Windows.Forms.TextBox textBox1;
         private System.Windows.Forms.Panel panelPicture;
         private Image m_imgCover;
@@ -69,7 +69,7 @@ namespace Moose
             set
             {
                 m_nShowRate = value;
-                timer1.Interval = value;
+                timerShow.Interval = value;
             }
         }
         public int HideRate
@@ -81,7 +81,7 @@ namespace Moose
             set
             {
                 m_nHideRate = value;
-                timer2.Interval = value;
+                timerHide.Interval = value;
             }
         }
         public int HoldTime
@@ -93,7 +93,7 @@ namespace Moose
             set
             {
                 m_nHoldTime = value;
-                timer3.Interval = value;
+                timerHold.Interval = value;
             }
         }
         public Image ImgCover
@@ -133,9 +133,9 @@ namespace Moose
         public ToastForm()
         {
             InitializeComponent();
-            timer1.Interval = m_nShowRate;
-            timer2.Interval = m_nHideRate;
-            timer3.Interval = m_nHoldTime;
+            timerShow.Interval = m_nShowRate;
+            timerHide.Interval = m_nHideRate;
+            timerHold.Interval = m_nHoldTime;
             m_nTitleBarHeight = 0;
             m_nSizingMarginX = 3;
             m_nSizingMarginY = 3;
@@ -169,9 +169,9 @@ namespace Moose
             this.components = new System.ComponentModel.Container();
             System.Drawing.Drawing2D.GraphicsPath graphicsPath1 = new System.Drawing.Drawing2D.GraphicsPath();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(ToastForm));
-            this.timer1 = new System.Windows.Forms.Timer(this.components);
-            this.timer2 = new System.Windows.Forms.Timer(this.components);
-            this.timer3 = new System.Windows.Forms.Timer(this.components);
+            this.timerShow = new System.Windows.Forms.Timer(this.components);
+            this.timerHide = new System.Windows.Forms.Timer(this.components);
+            this.timerHold = new System.Windows.Forms.Timer(this.components);
             this.textBox1 = new System.Windows.Forms.TextBox();
             this.panelPicture = new System.Windows.Forms.Panel();
             ((System.ComponentModel.ISupportInitialize)(this.buttonMoose)).BeginInit();
@@ -218,20 +218,20 @@ namespace Moose
             this.buttonNewUndock.Location = new System.Drawing.Point(431, 3);
             this.buttonNewUndock.Visible = false;
             // 
-            // timer1
+            // timerShow
             // 
-            this.timer1.Interval = 10;
-            this.timer1.Tick += new System.EventHandler(this.timer1_Tick);
+            this.timerShow.Interval = 10;
+            this.timerShow.Tick += new System.EventHandler(this.timerShow_Tick);
             // 
-            // timer2
+            // timerHide
             // 
-            this.timer2.Interval = 10;
-            this.timer2.Tick += new System.EventHandler(this.timer2_Tick);
+            this.timerHide.Interval = 10;
+            this.timerHide.Tick += new System.EventHandler(this.timerHide_Tick);
             // 
-            // timer3
+            // timerHold
             // 
-            this.timer3.Interval = 3000;
-            this.timer3.Tick += new System.EventHandler(this.timer3_Tick);
+            this.timerHold.Interval = 3000;
+            this.timerHold.Tick += new System.EventHandler(this.timerHold_Tick);
             // 
             // textBox1
             // 
@@ -276,7 +276,7 @@ namespace Moose
             this.ShowInTaskbar = false;
             this.SizeGripStyle = System.Windows.Forms.SizeGripStyle.Hide;
             this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
-            this.Load += new System.EventHandler(this.Form1_Load);
+            this.Load += new System.EventHandler(this.ToastForm_Load);
             this.Paint += new System.Windows.Forms.PaintEventHandler(this.Toast_Paint);
             this.Click += new System.EventHandler(this.ToastForm_Click);
             this.Controls.SetChildIndex(this.textBox1, 0);
@@ -296,7 +296,7 @@ namespace Moose
 
         }
 
-        private void Form1_Load(object sender, EventArgs e)
+        private void ToastForm_Load(object sender, EventArgs e)
         {
             StartDisplay();
         }
@@ -328,10 +328,10 @@ namespace Moose
                     Opacity = m_dHoldOpacity; /* not starting as nearly transparent */
                     break;
             }
-            timer1.Enabled = true;
-            timer1.Start();
+            timerShow.Enabled = true;
+            timerShow.Start();
         }
-        private void timer1_Tick(object sender, EventArgs e)
+        private void timerShow_Tick(object sender, EventArgs e)
         {
             bool bShowing = false;
             MooseOptions.ToastDisplay eDisplayMode = m_eDisplayMode;
@@ -414,17 +414,17 @@ namespace Moose
             }
             if (bShowing)
             {
-                timer1.Stop();
-                timer1.Enabled = false;
+                timerShow.Stop();
+                timerShow.Enabled = false;
                 /* Leaving it off the screen for ever could suck, so remove it after some time */
-                timer3.Start();
-                timer3.Enabled = true;
+                timerHold.Start();
+                timerHold.Enabled = true;
             }
         }
-        private void timer2_Tick(object sender, EventArgs e)
+        private void timerHide_Tick(object sender, EventArgs e)
         {
-            timer3.Stop();
-            timer3.Enabled = false;
+            timerHold.Stop();
+            timerHold.Enabled = false;
             bool bHiding = false;
             MooseOptions.ToastDisplay eDisplayMode = m_eDisplayMode;
             if (eDisplayMode == MooseOptions.ToastDisplay.UpThenRight)
@@ -482,16 +482,16 @@ namespace Moose
             }
             if (bHiding)
             {
-                timer2.Stop();
-                timer2.Enabled = false;
+                timerHide.Stop();
+                timerHide.Enabled = false;
                 Close();
             }
         }
-        private void timer3_Tick(object sender, EventArgs e)
+        private void timerHold_Tick(object sender, EventArgs e)
         {
             /* All done with the notification - close things */
-            timer2.Start();
-            timer2.Enabled = true;
+            timerHide.Start();
+            timerHide.Enabled = true;
         }
 
         public PlayerInfo NowPlayingInfo
@@ -518,8 +518,8 @@ namespace Moose
                 m_imgCover = null;
                 MooseOptions.AddToLog("EXCEPTION: setting Toast details");
             }
-            bool bAlpha = (ImgCover != null && !MooseBaseForm.m_GraphicsUtils.ImageHasAlpha(ImgCover));
-            if (bAlpha)
+            bool bShowCover = (ImgCover != null && !MooseBaseForm.m_GraphicsUtils.ImageHasAlpha(ImgCover));
+            if (bShowCover)
             {
                 this.ClientSize = new Size(488, 126);
             }
@@ -635,7 +635,7 @@ namespace Moose
             // Nothing playing, and we are connected - so display the reason
             if (String.IsNullOrEmpty(NowPlayingInfo.PlayingTitle))
             {
-                string sErrorText = DisplayServerWarning();
+                string sErrorText = GetServerWarningText();
                 if (!String.IsNullOrEmpty(sErrorText))
                 {
                     sLine1 = sErrorText;
@@ -719,7 +719,7 @@ namespace Moose
                 int nMaxSongTitleWidth = rectBorderText.Width - (int)sizeTheText1.Width;
                 SizeF sizeTheText2 = g.MeasureString(sLine1, titleFont2, nMaxSongTitleWidth, drawFormatC);
 
-                float nMaxTextHeightInCurrentBlock = sizeTheText2.Width + sizeTheText1.Width;
+                float fMaxTextWidthInCurrentBlock = sizeTheText2.Width + sizeTheText1.Width;
 
                 newRect = new Rectangle(new Point(newRect.Location.X + (int)sizeTheText1.Width, newRect.Location.Y), new Size(nMaxSongTitleWidth, (int)sizeTheText2.Height));
 
@@ -733,9 +733,9 @@ namespace Moose
                 titleFont2 = GetFont("Verdana", 16, FontStyle.Regular);
                 SizeF sizeTheText3 = g.MeasureString(sLine2, titleFont2, nMaxSongTitleWidth, drawFormatC);
 
-                if (nMaxTextHeightInCurrentBlock < sizeTheText3.Width)
+                if (fMaxTextWidthInCurrentBlock < sizeTheText3.Width)
                 {
-                    nMaxTextHeightInCurrentBlock = sizeTheText3.Width;
+                    fMaxTextWidthInCurrentBlock = sizeTheText3.Width;
                 }
                 Rectangle rectLine2 = new Rectangle(new Point(rectBorderText.Location.X + (int)sizeTheText1.Width, newRect.Y + newRect.Height + nNewLineModX1 + nNewLineModX2), new Size(nMaxSongTitleWidth, (int)sizeTheText3.Height));
                 RectangleF drawRectLine2 = MooseBaseForm.m_GraphicsUtils.DrawStringToWindow(g, titleFont2, rectLine2, drawFormatC, sLine2, true, false, false);
@@ -753,9 +753,9 @@ namespace Moose
 
                 SizeF sizeTheText1b = g.MeasureString(sLine3, titleFont2, nMaxSongTitleWidth, drawFormatC);
 
-                if (nMaxTextHeightInCurrentBlock < sizeTheText1b.Width)
+                if (fMaxTextWidthInCurrentBlock < sizeTheText1b.Width)
                 {
-                    nMaxTextHeightInCurrentBlock = sizeTheText1b.Width;
+                    fMaxTextWidthInCurrentBlock = sizeTheText1b.Width;
                 }
 
                 Rectangle rectLine3 = new Rectangle(new Point(rectBorderText.Location.X + (int)sizeTheText1.Width, rectArtist.Y + rectArtist.Height + nNewLineModX3), new Size(nMaxSongTitleWidth, (int)sizeTheText1b.Height));
@@ -777,9 +777,9 @@ namespace Moose
 
                 SizeF sizeTheText4 = g.MeasureString(sLine4, titleFont2, nMaxSongTitleWidth, drawFormatC);
 
-                if (nMaxTextHeightInCurrentBlock < sizeTheText4.Width)
+                if (fMaxTextWidthInCurrentBlock < sizeTheText4.Width)
                 {
-                    nMaxTextHeightInCurrentBlock = sizeTheText4.Width;
+                    fMaxTextWidthInCurrentBlock = sizeTheText4.Width;
                 }
 
                 Rectangle rectLine4 = new Rectangle(new Point(rectBorderText.Location.X + (int)sizeTheText1.Width, rectLine3.Y + rectLine3.Height + nNewLineModX3), new Size(nMaxSongTitleWidth, (int)sizeTheText4.Height));
@@ -810,7 +810,7 @@ namespace Moose
             brushText.Dispose();
         }
 
-        private string DisplayServerWarning()
+        private string GetServerWarningText()
         {
             string sErrorText = "";
             if(String.IsNullOrEmpty(MooseForm.NowPlaying.ServerInfo.Version))
@@ -903,24 +903,24 @@ namespace Moose
         {
             try
             {
-                timer1.Stop();
-                timer1.Enabled = false;
+                timerShow.Stop();
+                timerShow.Enabled = false;
             }
             catch
             {
             }
             try
             {
-                timer2.Stop();
-                timer2.Enabled = false;
+                timerHide.Stop();
+                timerHide.Enabled = false;
             }
             catch
             {
             }
             try
             {
-                timer3.Stop();
-                timer3.Enabled = false;
+                timerHold.Stop();
+                timerHold.Enabled = false;
             }
             catch
             {
