@@ -645,9 +645,9 @@ namespace Moose
         {
             if (this.AutoSizeInfoHeight)
             {
-                bool bFitsInInfoPanel = false;
-                CheckTrackDetailsTextFits(ref bFitsInInfoPanel);
-                if (!bFitsInInfoPanel)
+                bool bReachedMinimum = false;
+                CheckTrackDetailsTextFits(ref bReachedMinimum);
+                if (!bReachedMinimum)
                     return false;
             }
 
@@ -924,11 +924,11 @@ namespace Moose
             {
                 try
                 {
-                    Color SplitterColour = Color.FromArgb(value.R, value.G, value.B);
-                    MooseBaseForm.m_GraphicsUtils.BackgroundColour = SplitterColour;
-                    this.BackColor = SplitterColour;
-                    this.menuStrip.BackColor = SplitterColour;
-                    if (SplitterColour.R + SplitterColour.G + SplitterColour.B < 384)
+                    Color colBackground = Color.FromArgb(value.R, value.G, value.B);
+                    MooseBaseForm.m_GraphicsUtils.BackgroundColour = colBackground;
+                    this.BackColor = colBackground;
+                    this.menuStrip.BackColor = colBackground;
+                    if (colBackground.R + colBackground.G + colBackground.B < 384)
                     {
                         this.menuStrip.ForeColor = Color.AliceBlue;
                         int R = value.R + 30;
