@@ -697,28 +697,28 @@ namespace Moose
                 this.buttonNewDock.Location = new Point(this.Width - nButtonWidth - (nButtonHeight * 3), nButtonMargin);
             }
 
-			int naudX = 20;
-			int naudY = 20;
-			int naudMar = 3;
+			int nMiniCloseStep = 20;
+			int nMiniUndockStep = 20;
+			int nMiniButtonTop = 3;
 
 			 if (this.buttonNewMiniClose.Visible == true && this.buttonNewMiniClose.ScaleGraphic == false)
 			{
-                this.buttonNewMiniClose.Location = new Point(this.Width - naudX, naudMar);
+                this.buttonNewMiniClose.Location = new Point(this.Width - nMiniCloseStep, nMiniButtonTop);
 			}
 
 			if (this.buttonNewUndock.Visible == true && this.buttonNewUndock.ScaleGraphic == false)
 			{
-                this.buttonNewUndock.Location = new Point(this.Width - naudX - naudY, naudMar);
+                this.buttonNewUndock.Location = new Point(this.Width - nMiniCloseStep - nMiniUndockStep, nMiniButtonTop);
 			}
 
 			if (this.buttonNewMiniClose.Visible == true && this.buttonNewMiniClose.ScaleGraphic == true)
 			{
-                this.buttonNewMiniClose.Location = new Point(this.Width - naudX * 2, naudMar);
+                this.buttonNewMiniClose.Location = new Point(this.Width - nMiniCloseStep * 2, nMiniButtonTop);
 			}
 
 			if (this.buttonNewUndock.Visible == true && this.buttonNewUndock.ScaleGraphic == true)
 			{
-                this.buttonNewUndock.Location = new Point(this.Width - naudX * 2 - naudY * 2, naudMar);
+                this.buttonNewUndock.Location = new Point(this.Width - nMiniCloseStep * 2 - nMiniUndockStep * 2, nMiniButtonTop);
 			}
         }
 
@@ -1095,15 +1095,15 @@ namespace Moose
                 
 				this.TopMost = true;
 				
-				Rectangle rectWorkingArea = Screen.GetBounds(this);
-				MooseOptions.AddToLog("rectScreenBounds: " + rectWorkingArea);
+				Rectangle rectScreenBounds = Screen.GetBounds(this);
+				MooseOptions.AddToLog("rectScreenBounds: " + rectScreenBounds);
 				try
 				{
-					this.MaximumSize = rectWorkingArea.Size;
+					this.MaximumSize = rectScreenBounds.Size;
 				}
 				catch { 
 				}
-				Win32.User32.SetWindowPos(Handle, IntPtr.Zero, rectWorkingArea.X, rectWorkingArea.Y, rectWorkingArea.Width, rectWorkingArea.Height, SWP_SHOWWINDOW);
+				Win32.User32.SetWindowPos(Handle, IntPtr.Zero, rectScreenBounds.X, rectScreenBounds.Y, rectScreenBounds.Width, rectScreenBounds.Height, SWP_SHOWWINDOW);
 			};
 		}
         #endregion
