@@ -60,7 +60,7 @@ partial class NowPlayingForm
 		this.imageListButtons = new System.Windows.Forms.ImageList(this.components);
 		this.menuStrip = new System.Windows.Forms.MenuStrip();
 		this.playerToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-		this.editToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+		this.menuPlaylist = new System.Windows.Forms.ToolStripMenuItem();
 		this.menuRefresh = new System.Windows.Forms.ToolStripMenuItem();
 		this.toolStripSeparator5 = new System.Windows.Forms.ToolStripSeparator();
 		this.menuLoadPlaylist = new System.Windows.Forms.ToolStripMenuItem();
@@ -100,7 +100,7 @@ partial class NowPlayingForm
 		this.toolStripTextBoxTuneInURL = new System.Windows.Forms.ToolStripTextBox();
 		this.toolStripSeparator10 = new System.Windows.Forms.ToolStripSeparator();
 		this.menuPower = new System.Windows.Forms.ToolStripMenuItem();
-		this.fileToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+		this.menuTools = new System.Windows.Forms.ToolStripMenuItem();
 		this.menuLibrary = new System.Windows.Forms.ToolStripMenuItem();
 		this.menuOpenTree = new System.Windows.Forms.ToolStripMenuItem();
 		this.openCoverChooserToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -163,7 +163,7 @@ partial class NowPlayingForm
 		this.contextInvertSelection = new System.Windows.Forms.ToolStripMenuItem();
 		this.contextClearSelection = new System.Windows.Forms.ToolStripMenuItem();
 		this.manageToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
-		this.toolStripMenuItem4 = new System.Windows.Forms.ToolStripMenuItem();
+		this.contextSavePlaylist = new System.Windows.Forms.ToolStripMenuItem();
 		this.contextLoadPlaylist = new System.Windows.Forms.ToolStripMenuItem();
 		this.songInfoToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
 		this.toolStripSeparator23 = new System.Windows.Forms.ToolStripSeparator();
@@ -1170,9 +1170,9 @@ System.Convert.ToByte(0));
 		this.menuStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[]
 									  {
 										   this.playerToolStripMenuItem,
-										   this.editToolStripMenuItem,
+										   this.menuPlaylist,
 										   this.controlToolStripMenuItem,
-										   this.fileToolStripMenuItem,
+										   this.menuTools,
 										   this.helpToolStripMenuItem
 									  });
 		this.menuStrip.LayoutStyle = System.Windows.Forms.ToolStripLayoutStyle.HorizontalStackWithOverflow;
@@ -1195,9 +1195,9 @@ System.Convert.ToByte(0));
 		this.playerToolStripMenuItem.Text = "Playe&r";
 
 		//
-		// editToolStripMenuItem
+		// menuPlaylist
 		//
-		this.editToolStripMenuItem.DropDownItems.AddRange(new
+		this.menuPlaylist.DropDownItems.AddRange(new
 System.Windows.Forms.ToolStripItem[]
 														  {
 															   this.menuRefresh,
@@ -1224,10 +1224,10 @@ System.Windows.Forms.ToolStripItem[]
 															   this.toolStripSeparator16,
 															   this.menuUndo
 														   });
-		this.editToolStripMenuItem.Name = "editToolStripMenuItem";
-		this.editToolStripMenuItem.Size = new System.Drawing.Size(63, 20);
-		this.editToolStripMenuItem.Text = "&Playlist";
-		this.editToolStripMenuItem.Click += new System.EventHandler(this.editToolStripMenuItem_Click);
+		this.menuPlaylist.Name = "menuPlaylist";
+		this.menuPlaylist.Size = new System.Drawing.Size(63, 20);
+		this.menuPlaylist.Text = "&Playlist";
+		this.menuPlaylist.Click += new System.EventHandler(this.menuPlaylist_Click);
 
 		//
 		// menuRefresh
@@ -1561,9 +1561,9 @@ System.Windows.Forms.KeyEventHandler(this.toolStripTextBoxTuneInURL_KeyUp);
 		this.menuPower.Click += new System.EventHandler(this.buttonRemotePower_Click);
 
 		//
-		// fileToolStripMenuItem
+		// menuTools
 		//
-		this.fileToolStripMenuItem.DropDownItems.AddRange(new
+		this.menuTools.DropDownItems.AddRange(new
 System.Windows.Forms.ToolStripItem[]
 														  {
 															   this.menuLibrary,
@@ -1585,9 +1585,9 @@ System.Windows.Forms.ToolStripItem[]
 															   this.menuBrowser,
 															   this.menuOptions
 														   });
-		this.fileToolStripMenuItem.Name = "fileToolStripMenuItem";
-		this.fileToolStripMenuItem.Size = new System.Drawing.Size(52, 20);
-		this.fileToolStripMenuItem.Text = "&Tools";
+		this.menuTools.Name = "menuTools";
+		this.menuTools.Size = new System.Drawing.Size(52, 20);
+		this.menuTools.Text = "&Tools";
 
 		//
 		// menuLibrary
@@ -2151,7 +2151,7 @@ System.Convert.ToByte(0));
 		//
 		this.manageToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[]
 															{
-																 this.toolStripMenuItem4,
+																 this.contextSavePlaylist,
 																 this.contextLoadPlaylist
 															});
 		this.manageToolStripMenuItem.Name = "manageToolStripMenuItem";
@@ -2159,13 +2159,13 @@ System.Convert.ToByte(0));
 		this.manageToolStripMenuItem.Text = "Manage";
 
 		//
-		// toolStripMenuItem4
+		// contextSavePlaylist
 		//
-		this.toolStripMenuItem4.Name = "toolStripMenuItem4";
-		this.toolStripMenuItem4.Size = new System.Drawing.Size(110, 22);
-		this.toolStripMenuItem4.Text = "&Save...";
-		this.toolStripMenuItem4.ToolTipText = "Save the current playlist";
-		this.toolStripMenuItem4.Click += new System.EventHandler(this.menuSavePlaylist_Click);
+		this.contextSavePlaylist.Name = "contextSavePlaylist";
+		this.contextSavePlaylist.Size = new System.Drawing.Size(110, 22);
+		this.contextSavePlaylist.Text = "&Save...";
+		this.contextSavePlaylist.ToolTipText = "Save the current playlist";
+		this.contextSavePlaylist.Click += new System.EventHandler(this.menuSavePlaylist_Click);
 
 		//
 		// contextLoadPlaylist

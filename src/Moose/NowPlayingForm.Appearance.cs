@@ -145,7 +145,7 @@ namespace Moose
 				contextRemoveAllExcept.ToolTipText = "";
 				contextRemoveAllBefore.ToolTipText = "";
 				contextRemoveAllAfter.ToolTipText = "";
-				toolStripMenuItem4.ToolTipText = "";
+				contextSavePlaylist.ToolTipText = "";
 				contextLoadPlaylist.ToolTipText = "";
 			}
 		}

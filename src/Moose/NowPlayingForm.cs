@@ -884,7 +884,7 @@ namespace Moose
                 DoExit();
         }
 
-		private void editToolStripMenuItem_Click(object sender, EventArgs e)
+		private void menuPlaylist_Click(object sender, EventArgs e)
 		{
 		}
 

@@ -215,7 +215,7 @@ namespace Moose
         private StringFormat m_lvPlaylistStringFormat;
 		public DelegateOpenFile m_DelegateOpenFile;
         private System.Windows.Forms.MenuStrip menuStrip;
-        private ToolStripMenuItem fileToolStripMenuItem;
+        private ToolStripMenuItem menuTools;
         private ToolStripMenuItem menuLibrary;
         private ToolStripSeparator toolStripSeparator3;
         private ToolStripMenuItem menuBrowser;
@@ -223,7 +223,7 @@ namespace Moose
         private ToolStripMenuItem menuFolder;
         private ToolStripSeparator toolStripSeparator1;
         private ToolStripMenuItem menuOptions;
-        private ToolStripMenuItem editToolStripMenuItem;
+        private ToolStripMenuItem menuPlaylist;
         private ToolStripMenuItem menuRefresh;
         private ToolStripSeparator toolStripSeparator5;
         private ToolStripMenuItem menuLoadPlaylist;
@@ -283,7 +283,7 @@ namespace Moose
         private ToolStripMenuItem contextInvertSelection;
         private ToolStripMenuItem contextClearSelection;
         private ToolStripMenuItem manageToolStripMenuItem;
-        private ToolStripMenuItem toolStripMenuItem4;
+        private ToolStripMenuItem contextSavePlaylist;
         private ToolStripMenuItem contextLoadPlaylist;
         private Label splitter1;
         private ToolStripMenuItem menuOpenTree;
