@@ -132,19 +132,19 @@ namespace Moose
 
         private SizeF MeasurePath(GraphicsPath path)
         {
-            SizeF ef = new SizeF(0f, 0f);
-            foreach (PointF ef2 in path.PathPoints)
+            SizeF sizeMax = new SizeF(0f, 0f);
+            foreach (PointF pt in path.PathPoints)
             {
-                if (ef2.X > ef.Width)
+                if (pt.X > sizeMax.Width)
                 {
-                    ef.Width = ef2.X;
+                    sizeMax.Width = pt.X;
                 }
-                if (ef2.Y > ef.Height)
+                if (pt.Y > sizeMax.Height)
                 {
-                    ef.Height = ef2.Y;
+                    sizeMax.Height = pt.Y;
                 }
             }
-            return ef;
+            return sizeMax;
         }
 
         protected override void OnMove(EventArgs e)

@@ -55,7 +55,7 @@ namespace Moose
                 SizeF szRat = graphics.MeasureString("100%", fnt);
                 float nNewWidth = cellBounds.Width - szRat.Width - 4 - 2;
                 nRating = Convert.ToInt32((Convert.ToDouble(nRating) / maxVal) * nNewWidth);
-                RectangleF TextRectangleD = new RectangleF(
+                RectangleF rectRatingBar = new RectangleF(
                     cellBounds.X + 1,
                     cellBounds.Y + 4,
                     nRating,
@@ -65,7 +65,7 @@ namespace Moose
                 {
                     using (var brushBD = new SolidBrush(Color.FromArgb(100, customCol.InheritedStyle.ForeColor)))
                     {
-                        graphics.FillRectangle(brushBD, TextRectangleD);
+                        graphics.FillRectangle(brushBD, rectRatingBar);
                     }
                 }
 
