@@ -63,8 +63,7 @@ namespace Moose
             set
             {
                 this.m_textalign = value;
-                EventArgs e = new EventArgs();
-                this.OnTextAlignChanged(e);
+                this.OnTextAlignChanged(new EventArgs());
                 base.Invalidate();
             }
         }

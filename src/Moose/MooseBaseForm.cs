@@ -302,8 +302,7 @@ namespace Moose
             {
                 DisposeFormPaths();
                 System.Drawing.Drawing2D.GraphicsPath path = GetFormShape(false);
-                Region region = new Region(path);
-                this.Region = region;
+                this.Region = new Region(path);
                 PositionTitleButtons();
 
                 ClientRectangleChanged();
@@ -726,8 +725,7 @@ namespace Moose
         {
             DisposeFormPaths();
             System.Drawing.Drawing2D.GraphicsPath path = GetFormShape(false);
-            Region region = new Region(path);
-            this.Region = region;
+            this.Region = new Region(path);
             PositionTitleButtons();
         }
 
@@ -735,8 +733,7 @@ namespace Moose
         {
             DisposeFormPaths();
             System.Drawing.Drawing2D.GraphicsPath path = GetFormShape(false);
-            Region region = new Region(path);
-            this.Region = region;
+            this.Region = new Region(path);
             PositionTitleButtons();
         }
 

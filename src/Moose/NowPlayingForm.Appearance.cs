@@ -744,8 +744,7 @@ namespace Moose
 			int red = SColor.R + (DColor.R - SColor.R) * Percentage / 100;
 			int green = SColor.G + (DColor.G - SColor.G) * Percentage / 100;
 			int blue = SColor.B + (DColor.B - SColor.B) * Percentage / 100;
-			Color col = Color.FromArgb(red, green, blue);
-			return col;
+			return Color.FromArgb(red, green, blue);
 		}
 
 		/// <summary>
@@ -981,8 +980,7 @@ namespace Moose
 			String sText = m_PlayerInfo.GetTimeDisplayableText();
 			try
 			{
-				int n = (int)m_nFontLabelSize;
-				Font f = GetFont(m_fontFamilyLabel.Name, n, FontStyle.Regular);
+				Font f = GetFont(m_fontFamilyLabel.Name, (int)m_nFontLabelSize, FontStyle.Regular);
 				Rectangle rect = GetTimeTotalRect();
 				m_drawFormat.Alignment = StringAlignment.Far;
 				m_GraphicsUtils.DrawStringToWindow(g, f, rect, m_drawFormat, sText, false);

@@ -577,7 +577,7 @@ namespace Moose
                 {
                     g1.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
                 }
-                g1.DrawImage(m_ToastBitmap, new Point((int)ClientRectangle.X, (int)ClientRectangle.Y));
+                g1.DrawImage(m_ToastBitmap, new Point(ClientRectangle.X, ClientRectangle.Y));
             }
             catch
             {

@@ -962,8 +962,7 @@ namespace Moose
 		private void buttonClear_Click(object sender, EventArgs e)
 		{
 			SendMooseCommand("saveundo");
-			string sCommand = String.Format("playlist clear");
-			SendMooseCommand(sCommand);
+			SendMooseCommand("playlist clear");
 		}
 
 		private void buttonRemove_Click(object sender, EventArgs e)
@@ -981,14 +980,12 @@ namespace Moose
 
 		private void buttonSave_Click(object sender, EventArgs e)
 		{
-			string sCommand = String.Format("open playlistsave");
-			SendMooseCommand(sCommand);
+			SendMooseCommand("open playlistsave");
 		}
 
 		private void buttonLoad_Click(object sender, EventArgs e)
 		{
-			string sCommand = String.Format("open playlistload");
-			SendMooseCommand(sCommand);
+			SendMooseCommand("open playlistload");
 		}
 
 		#endregion
