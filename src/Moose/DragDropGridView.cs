@@ -484,7 +484,7 @@ namespace Moose
                     }
                     m_previousItem = row;
 
-                    //get the size of the row and drawthe line accordingly R21043
+                    //get the size of the row and drawthe line accordingly
                     System.Drawing.Rectangle rec1 = row.AccessibilityObject.Bounds;
                     System.Drawing.Point upperLeft1 = PointToClient(rec1.Location);
                     //get row to locate control
@@ -516,7 +516,7 @@ namespace Moose
                 }
                 else
                 {
-                    //if its greater then allow it to be moved at the end of the gridview R21043
+                    //if its greater then allow it to be moved at the end of the gridview
                     e.Effect = DragDropEffects.Move;
                     if (m_previousItem != null)
                     {
