@@ -68,7 +68,7 @@ namespace Moose
                 {
                     string sSortString;
                     if (bAlphabetical)
-                        sSortString = sGenre.ToLower() + sortedList.Count;
+                        sSortString = sGenre.ToLower() + " " + sortedList.Count;
                     else
                         sSortString = String.Format("{0:000000}{1}", 999999 - dictGenreCount[sGenre], sGenre);
                     sortedList.Add(sSortString, sGenre);

@@ -15,7 +15,7 @@ namespace Moose
             try
             {
                 if (m_smArtistSortMode == MooseOptions.SORT_MODE.NAME)
-                    sKey = artist.Name.ToLower() + nCounter.ToString();
+                    sKey = artist.Name.ToLower() + " " + nCounter.ToString();
                 else if (m_smArtistSortMode == MooseOptions.SORT_MODE.DATE)
                     sKey = artist.DateLastWritten.ToString("s") + nCounter.ToString();
                 else if (m_smArtistSortMode == MooseOptions.SORT_MODE.ARTISTSORT)
@@ -23,10 +23,10 @@ namespace Moose
                     string s = artist.NameSort;
                     if (string.IsNullOrEmpty(s))
                         s = artist.Name;
-                    sKey = s.ToLower() + nCounter.ToString();
+                    sKey = s.ToLower() + " " + nCounter.ToString();
                 }
                 else if (m_smArtistSortMode == MooseOptions.SORT_MODE.RANDOM)
-                    sKey = String.Format("{0:00000}",m_rnd.Next(99999)) + " " + artist.Name.ToLower() + nCounter.ToString();
+                    sKey = String.Format("{0:00000}",m_rnd.Next(99999)) + " " + artist.Name.ToLower() + " " + nCounter.ToString();
                 else
                     return;
 
@@ -278,17 +278,17 @@ namespace Moose
         {
             if (this.m_smAlbumSortMode == MooseOptions.SORT_MODE.NAME)
             {
-                mySL.Add(album.Name.ToLower() + nCounter.ToString(),
+                mySL.Add(album.Name.ToLower() + " " + nCounter.ToString(),
                     album);
             }
             else if (this.m_smAlbumSortMode == MooseOptions.SORT_MODE.YEAR)
             {
-                mySL.Add(album.Year.ToString() + " " + album.Name.ToLower() + nCounter.ToString(),
+                mySL.Add(album.Year.ToString() + " " + album.Name.ToLower() + " " + nCounter.ToString(),
                     album);
             }
             else if (this.m_smAlbumSortMode == MooseOptions.SORT_MODE.FORMAT)
             {
-                string sKey = album.ContentType + " " + album.Name.ToLower() + nCounter.ToString();
+                string sKey = album.ContentType + " " + album.Name.ToLower() + " " + nCounter.ToString();
                 mySL.Add(sKey, album);
             }
             else if (this.m_smAlbumSortMode == MooseOptions.SORT_MODE.TRACKS)
@@ -296,12 +296,12 @@ namespace Moose
                 if (album.ListSongs != null)
                 {
                     String sFormatted = String.Format("{0:00000}", album.ListSongs.Count);
-                    mySL.Add(sFormatted + " " + album.Name.ToLower() + nCounter.ToString(),
+                    mySL.Add(sFormatted + " " + album.Name.ToLower() + " " + nCounter.ToString(),
                         album);
                 }
                 else
                 {
-                    mySL.Add("0 " + album.Name.ToLower() + nCounter.ToString(),
+                    mySL.Add("0 " + album.Name.ToLower() + " " + nCounter.ToString(),
                         album);
                 }
             }
@@ -309,7 +309,7 @@ namespace Moose
             {
                 int ig = album.GetMainGenreID();
                 string sGenre = Library.GetGenre(ig,MooseForm.Options.SimplifyGenres);
-                string sKey = sGenre + " " + album.Name.ToLower() + nCounter.ToString();
+                string sKey = sGenre + " " + album.Name.ToLower() + " " + nCounter.ToString();
 
                 mySL.Add(sKey, album);
             }
@@ -317,7 +317,7 @@ namespace Moose
             {
                 string sRnd = String.Format("{0:00000}", m_rnd.Next(99999));
 
-                mySL.Add(sRnd + " " + album.Name.ToLower() + nCounter.ToString(), 
+                mySL.Add(sRnd + " " + album.Name.ToLower() + " " + nCounter.ToString(), 
                     album);
             }
             else if (this.m_smAlbumSortMode == MooseOptions.SORT_MODE.COLOUR)
@@ -336,10 +336,10 @@ namespace Moose
                             sKey = String.Format("{0:000000} {1}", album.AlbumArtworkColour.GetHue(), nCounter);
                             break;
                         case MooseOptions.ColourSortMode.Brightness:
-                            sKey = String.Format("{0:000000} {1}", album.AlbumArtworkColour.GetBrightness(), nCounter);
+                            sKey = String.Format("{0:0.000000} {1}", album.AlbumArtworkColour.GetBrightness(), nCounter);
                             break;
                         case MooseOptions.ColourSortMode.Saturation:
-                            sKey = String.Format("{0:000000} {1}", album.AlbumArtworkColour.GetSaturation(), nCounter);
+                            sKey = String.Format("{0:0.000000} {1}", album.AlbumArtworkColour.GetSaturation(), nCounter);
                             break;
 
                         case MooseOptions.ColourSortMode.CombinedRGB:
@@ -364,7 +364,7 @@ namespace Moose
 
                         default:
                         case MooseOptions.ColourSortMode.Average:
-                            sKey = "";
+                            sKey = String.Format("{0:000000}", nCounter);
                             break;
                     }
                 }

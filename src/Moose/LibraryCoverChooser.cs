@@ -3205,19 +3205,19 @@ namespace Moose
                 {
                     if (SortMode == MooseOptions.SORT_MODE.NAME)
                     {
-                        sortedList.Add(album.Name.ToLower() + count.ToString(), album);
+                        sortedList.Add(album.Name.ToLower() + " " + count.ToString(), album);
                     }
                     else if (SortMode == MooseOptions.SORT_MODE.ARTIST)
                     {
-                            sortedList.Add(album.Artist.Name.ToLower() + album.Name.ToLower() + count.ToString(), album);
+                            sortedList.Add(album.Artist.Name.ToLower() + album.Name.ToLower() + " " + count.ToString(), album);
                     }
                     else if (SortMode == MooseOptions.SORT_MODE.YEAR)
                     {
-                        sortedList.Add(album.Year + " " + album.Name.ToLower() + count.ToString(), album);
+                        sortedList.Add(album.Year + " " + album.Name.ToLower() + " " + count.ToString(), album);
                     }
                     else if (SortMode == MooseOptions.SORT_MODE.FORMAT)
                     {
-                        string s1 = album.ContentType + " " + album.Name.ToLower() + count.ToString();
+                        string s1 = album.ContentType + " " + album.Name.ToLower() + " " + count.ToString();
                         sortedList.Add(s1, album);
                     }
                     else if (SortMode == MooseOptions.SORT_MODE.TRACKS)
@@ -3227,29 +3227,29 @@ namespace Moose
                             string s1 = "";
                             s1 = String.Format("{0:00000}", album.ListSongs.Count);
                             
-                            sortedList.Add(s1 + " " + album.Name.ToLower() + count.ToString(), album);
+                            sortedList.Add(s1 + " " + album.Name.ToLower() + " " + count.ToString(), album);
                         }
                         else
                         {
-                            sortedList.Add("0" + " " + album.Name.ToLower() + count.ToString(), album);
+                            sortedList.Add("0" + " " + album.Name.ToLower() + " " + count.ToString(), album);
                         }
                     }
                     else if (SortMode == MooseOptions.SORT_MODE.RANDOM)
                     {
                         string r = String.Format("{0:00000}",m_rnd.Next(99999));
-                        sortedList.Add(r + " " + album.Name.ToLower() + count.ToString(), album);
+                        sortedList.Add(r + " " + album.Name.ToLower() + " " + count.ToString(), album);
                     }
                     else if (SortMode == MooseOptions.SORT_MODE.GENRE && Library != null)
                     {
                         int nGenreID = album.GetMainGenreID();
                         string sGenre = Library.GetGenre(nGenreID, MooseForm.Options.SimplifyGenres);
                         
-                        sGenre += " " + album.Name.ToLower() + count.ToString();
+                        sGenre += " " + album.Name.ToLower() + " " + count.ToString();
                         sortedList.Add(sGenre, album);
                     }
                     else if (SortMode == MooseOptions.SORT_MODE.COLOUR)
                     {
-                        string s = "";
+                        string s = String.Format("{0:000000}", count);
                         
                         if (album.AlbumArtworkColour.IsEmpty)
                         {
@@ -3265,11 +3265,11 @@ namespace Moose
                                     break;
 
                                 case MooseOptions.ColourSortMode.Brightness:
-                                    s = String.Format("{0:000000} {1}", album.AlbumArtworkColour.GetBrightness(), count.ToString());
+                                    s = String.Format("{0:0.000000} {1}", album.AlbumArtworkColour.GetBrightness(), count.ToString());
                                     break;
 
                                 case MooseOptions.ColourSortMode.Saturation:
-                                    s = String.Format("{0:000000} {1}", album.AlbumArtworkColour.GetSaturation(), count.ToString());
+                                    s = String.Format("{0:0.000000} {1}", album.AlbumArtworkColour.GetSaturation(), count.ToString());
                                     break;
 
                                 case MooseOptions.ColourSortMode.CombinedRGB:

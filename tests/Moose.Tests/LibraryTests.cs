@@ -35,6 +35,7 @@ namespace Moose.Tests
             MooseForm.Options.CoversColourMode = 0;
             MooseForm.Options.CoversSortingMode = MooseOptions.SORT_MODE.NAME;
             MooseForm.Options.CoversSortingModeReverse = false;
+            MooseForm.Options.ColourSortingMode = MooseOptions.ColourSortMode.Hue;
             m_lib = BuildLibrary();
             typeof(MooseForm).GetField("m_Library", Any).SetValue(null, m_lib);
             LibraryForm.m_mainForm = s_mainForm;
@@ -210,6 +211,11 @@ namespace Moose.Tests
 
             tabArtists.SelectedTab = tabArtists.TabPages["tabArtistsort2"];
             Assert.Equal(new[] { "Amber Lane", "The Quiet Engines", "Various Artists", "Marco Vettel Trio" }, Items(lc, "listBoxArtists"));
+
+            // "Trio1" with counter 1 and "Trio" with counter 11 are two artists, not one key
+            List<Library.Artist> trios = Enumerable.Range(0, 12).Select(i => m_lib.AddArtist(i == 1 ? "Trio1" : "Trio", "", DateTime.Now)).ToList();
+            lc.populateArtistsBox(trios);
+            Assert.Equal(12, Items(lc, "listBoxArtists").Count);
         }
 
         [Fact]
@@ -228,6 +234,21 @@ namespace Moose.Tests
             tabAlbums.SelectedTab = tabAlbums.TabPages["tabName"];
             Assert.Equal(new[] { "Blue Hours", "Harbour Songs", "Northern Lights", "Static Bloom", "Summer Mix 2009" }, Items(lc, "listBoxAlbums"));
             Assert.Equal(MooseOptions.SORT_MODE.NAME, MooseForm.Options.LibraryAlbumSortMode);
+
+            // "Vol1" with counter 1 and "Vol" with counter 11 are two albums, not one key
+            List<Library.Album> vols = Enumerable.Range(0, 12).Select(i => m_lib.AddAlbum(m_lib.ListArtists[0], i == 1 ? "Vol1" : "Vol", DateTime.Now, "mp3")).ToList();
+            lc.populateAlbumsBox(vols);
+            Assert.Equal(12, Items(lc, "listBoxAlbums").Count);
+
+            // by brightness, a fraction: the darker grey first; Average keeps every album
+            vols.ForEach(a => a.AlbumArtworkColour = System.Drawing.Color.FromArgb(90, 90, 90));
+            vols[5].AlbumArtworkColour = System.Drawing.Color.FromArgb(30, 30, 30);
+            MooseForm.Options.ColourSortingMode = MooseOptions.ColourSortMode.Brightness;
+            tabAlbums.SelectedTab = tabAlbums.TabPages["tabColour"];
+            Assert.Same(vols[5], Field<ListBox>(lc, "listBoxAlbums").Items[0]);
+            MooseForm.Options.ColourSortingMode = MooseOptions.ColourSortMode.Average;
+            lc.RePopulateAlbumsBox();
+            Assert.Equal(12, Items(lc, "listBoxAlbums").Count);
         }
 
         [Fact]
@@ -254,6 +275,16 @@ namespace Moose.Tests
 
             alphabetical.DropDownItems[0].PerformClick();
             Assert.Equal(4, Items(lc, "listBoxArtists").Count);
+
+            // "Top 41" fifth and "Top 4" fifteenth are two genres, not one key
+            Library.Artist zed = m_lib.AddArtist("Zed", "", DateTime.Now);
+            for (int i = 0; i < 11; i++)
+            {
+                m_lib.AddGenre(i == 0 ? "Top 41" : i == 10 ? "Top 4" : "Genre " + (char)('A' + i), 20 + i);
+                AddSongs(m_lib, m_lib.AddAlbum(zed, "Zed", DateTime.Now, "mp3"), 200 + i, 20 + i, "Zed", "Song");
+            }
+            Call(lc, "contextMenuGenreAlphabetical_DropDownOpening", alphabetical, EventArgs.Empty);
+            Assert.Equal(16, alphabetical.DropDownItems.Count);
         }
 
         [Fact]
@@ -373,6 +404,20 @@ namespace Moose.Tests
             cc.nContextMenuItemIndex = nIndex;
             Call(cc, "contextPlay_Click", null, EventArgs.Empty);
             Assert.Equal(new[] { "Play:Northern Lights" }, m_played);
+
+            // "Vol1" with counter 1 and "Vol" with counter 11 are two albums, not one key
+            ArrayList vols = new ArrayList(Enumerable.Range(0, 12).Select(i => m_lib.AddAlbum(m_lib.ListArtists[0], i == 1 ? "Vol1" : "Vol", DateTime.Now, "mp3")).ToList());
+            cc.SortMode = MooseOptions.SORT_MODE.NAME;
+            Assert.Equal(12, cc.SortAlbumList(vols).Count);
+
+            // by brightness, a fraction: the darker grey first; Average keeps every album
+            ((Library.Album)vols[0]).AlbumArtworkColour = System.Drawing.Color.FromArgb(90, 90, 90);
+            ((Library.Album)vols[1]).AlbumArtworkColour = System.Drawing.Color.FromArgb(30, 30, 30);
+            cc.SortMode = MooseOptions.SORT_MODE.COLOUR;
+            MooseForm.Options.ColourSortingMode = MooseOptions.ColourSortMode.Brightness;
+            Assert.Same(vols[1], cc.SortAlbumList(vols)[0]);
+            MooseForm.Options.ColourSortingMode = MooseOptions.ColourSortMode.Average;
+            Assert.Equal(12, cc.SortAlbumList(vols).Count);
         }
 
         [Fact]

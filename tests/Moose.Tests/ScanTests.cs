@@ -115,14 +115,15 @@ namespace Moose.Tests
                 Exec(conn, "CREATE TABLE genre_track (genre int, track int)");
 
                 Exec(conn, "INSERT INTO contributors VALUES (1, 'Amber Lane', 'AMBER LANE'), (2, CAST('Sigrún Ólafsdóttir' AS BLOB), 'SIGRUN OLAFSDOTTIR'), (3, 'DJ Sol', 'DJ SOL'), (4, 'Kofi', 'KOFI')");
-                Exec(conn, "INSERT INTO albums VALUES (10, 'Harbour Songs', 1, 0, 2008, 'abcd1234', NULL), (11, CAST('Ljós' AS BLOB), 2, NULL, 2011, NULL, NULL), (12, 'Summer Mix 2009', NULL, 1, 2009, NULL, NULL)");
-                Exec(conn, "INSERT INTO contributor_album VALUES (1, 1, 10), (1, 2, 11), (1, 3, 12), (1, 4, 12)");
+                Exec(conn, "INSERT INTO albums VALUES (10, 'Harbour Songs', 1, 0, 2008, 'abcd1234', NULL), (11, CAST('Ljós' AS BLOB), 2, NULL, 2011, NULL, NULL), (12, 'Summer Mix 2009', NULL, 1, 2009, NULL, NULL), (13, 'Night Walks', NULL, 0, 2012, NULL, NULL)");
+                Exec(conn, "INSERT INTO contributor_album VALUES (1, 1, 10), (1, 2, 11), (1, 3, 12), (1, 4, 12), (1, 1, 13), (2, 4, 13)");
                 Exec(conn, "INSERT INTO tracks VALUES " +
                     "(100, 'file:///music/Amber%20Lane/Harbour%20Songs/01%20Salt%20and%20Rope.mp3', 'Salt and Rope', 10, 1, 'mp3', 1200000000, 1, 201.5, NULL, 1, 0, 1)," +
                     "(101, 'file:///music/Amber%20Lane/Harbour%20Songs/02%20Tidewater.mp3', 'Tidewater', 10, 2, 'mp3', 1200000000, 1, 180, NULL, 1, 0, 1)," +
                     "(102, 'file:///music/x/05.mp3', CAST('Þögn' AS BLOB), 11, 5, 'flc', 1200000000, 1, 90, NULL, 1, 1, NULL)," +
                     "(103, 'file:///music/va/01.mp3', 'Sunlit', 12, 1, 'mp3', 1200000000, 1, 60, NULL, 1, 0, NULL)," +
                     "(104, 'file:///music/va/04.mp3', 'Accra Nights', 12, 4, 'mp3', 1200000000, 1, 60, NULL, 1, 0, NULL)," +
+                    "(106, 'file:///music/Amber%20Lane/Night%20Walks/01.mp3', 'Lanterns', 13, 1, 'mp3', 1200000000, 1, 60, NULL, 1, 0, NULL)," +
                     "(105, 'file:///playlists/Road%20Trip.m3u', 'Road Trip', NULL, NULL, 'm3u', 1250000000, 1, NULL, NULL, 0, 0, NULL)");
                 Exec(conn, "INSERT INTO contributor_track VALUES (1, 3, 103), (1, 4, 104)");
                 Exec(conn, "INSERT INTO genres VALUES (7, 'Folk', 'FOLK'), (8, 'Dance', 'DANCE')");
@@ -163,6 +164,9 @@ namespace Moose.Tests
             // a compilation goes under Various Artists, each song keeps its artist
             Library.Album mix = lib.FindArtist("Various Artists").FindAlbum(12);
             Assert.Equal(new[] { "DJ Sol", "Kofi" }, mix.ListSongs.Select(s => s.TrackArtist));
+
+            // no album artist: the artist role wins over the composer read after it
+            Assert.Equal("Night Walks", lib.FindArtist("Amber Lane").FindAlbum(13).Name);
 
             Assert.Equal("Road Trip", lib.ListPlaylists.Single().Name);
             Assert.Equal("Folk", lib.GetGenre(7, false));

@@ -913,7 +913,6 @@ namespace Moose
                                     sqlite_cmdFive.CommandText = "SELECT " + schema.indexContributorAlbums.QueryString + " FROM contributor_album WHERE album = '" + nAlbumDBID + "'";
                                  
                                     SQLiteDataReader readerContributorAlbum = sqlite_cmdFive.ExecuteReader();
-                                    sqlite_cmdFive.Dispose();
 
                                     #region initialise artist names
                                     int iRole = 0;
@@ -930,7 +929,8 @@ namespace Moose
                                             catch { }
                                             try
                                             {
-                                                nContributor = readerContributorAlbum.GetInt32(schema.indexContributorAlbums.iCONTRIBUTOR);
+                                                if (iRole == (int)sqlSchema.ArtistRoles.AlbumArtist)
+                                                    nContributor = readerContributorAlbum.GetInt32(schema.indexContributorAlbums.iCONTRIBUTOR);
                                             }
                                             catch { }
                                         }
@@ -938,6 +938,9 @@ namespace Moose
 
                                     if (nContributor == -1)
                                     {
+                                        readerContributorAlbum.Close();
+                                        readerContributorAlbum = sqlite_cmdFive.ExecuteReader();
+                                        iRole = 0;
                                         while (
                                             readerContributorAlbum.Read() && 
                                             iRole != (int)sqlSchema.ArtistRoles.Artist
@@ -950,7 +953,8 @@ namespace Moose
                                             catch { }
                                             try
                                             {
-                                                nContributor = readerContributorAlbum.GetInt32(schema.indexContributorAlbums.iCONTRIBUTOR);
+                                                if (iRole == (int)sqlSchema.ArtistRoles.Artist)
+                                                    nContributor = readerContributorAlbum.GetInt32(schema.indexContributorAlbums.iCONTRIBUTOR);
                                             }
                                             catch { }
                                         }
@@ -958,6 +962,9 @@ namespace Moose
 
                                     if (nContributor == -1 && !FavourAlbumArtistOverArtist)
                                     {
+                                        readerContributorAlbum.Close();
+                                        readerContributorAlbum = sqlite_cmdFive.ExecuteReader();
+                                        iRole = 0;
                                         while (readerContributorAlbum.Read() && iRole != (int)sqlSchema.ArtistRoles.AlbumArtist)
                                         {
                                             try
@@ -967,7 +974,8 @@ namespace Moose
                                             catch { }
                                             try
                                             {
-                                                nContributor = readerContributorAlbum.GetInt32(schema.indexContributorAlbums.iCONTRIBUTOR);
+                                                if (iRole == (int)sqlSchema.ArtistRoles.AlbumArtist)
+                                                    nContributor = readerContributorAlbum.GetInt32(schema.indexContributorAlbums.iCONTRIBUTOR);
                                             }
                                             catch { }
                                         }
@@ -975,6 +983,9 @@ namespace Moose
 
                                     if (nContributor == -1)
                                     {
+                                        readerContributorAlbum.Close();
+                                        readerContributorAlbum = sqlite_cmdFive.ExecuteReader();
+                                        iRole = 0;
                                         while (readerContributorAlbum.Read() && iRole != (int)sqlSchema.ArtistRoles.Band)
                                         {
                                             try
@@ -984,7 +995,8 @@ namespace Moose
                                             catch { }
                                             try
                                             {
-                                                nContributor = readerContributorAlbum.GetInt32(schema.indexContributorAlbums.iCONTRIBUTOR);
+                                                if (iRole == (int)sqlSchema.ArtistRoles.Band)
+                                                    nContributor = readerContributorAlbum.GetInt32(schema.indexContributorAlbums.iCONTRIBUTOR);
                                             }
                                             catch { }
                                         }
@@ -992,6 +1004,9 @@ namespace Moose
 
                                     if (nContributor == -1)
                                     {
+                                        readerContributorAlbum.Close();
+                                        readerContributorAlbum = sqlite_cmdFive.ExecuteReader();
+                                        iRole = 0;
                                         while (readerContributorAlbum.Read() && iRole != (int)sqlSchema.ArtistRoles.TrackArtist)
                                         {
                                             try
@@ -1001,7 +1016,8 @@ namespace Moose
                                             catch { }
                                             try
                                             {
-                                                nContributor = readerContributorAlbum.GetInt32(schema.indexContributorAlbums.iCONTRIBUTOR);
+                                                if (iRole == (int)sqlSchema.ArtistRoles.TrackArtist)
+                                                    nContributor = readerContributorAlbum.GetInt32(schema.indexContributorAlbums.iCONTRIBUTOR);
                                             }
                                             catch { }
                                         }
@@ -1009,6 +1025,8 @@ namespace Moose
 
                                     if (nContributor == -1)
                                     {
+                                        readerContributorAlbum.Close();
+                                        readerContributorAlbum = sqlite_cmdFive.ExecuteReader();
                                         while (readerContributorAlbum.Read())
                                         {
                                             try
@@ -1026,6 +1044,7 @@ namespace Moose
 
                                     readerContributorAlbum.Close();
                                     readerContributorAlbum = null;
+                                    sqlite_cmdFive.Dispose();
                                 }
                             }
 
